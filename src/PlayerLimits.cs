@@ -1,0 +1,7 @@
+using Cinemachine;
+using UnityEngine;
+
+public class PlayerLimits : MonoBehaviour
+{
+
+}
