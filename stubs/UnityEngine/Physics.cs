@@ -65,9 +65,8 @@ namespace UnityEngine
             normal = Vector3.zero;
             Vector3 oc = origin - Center;
             float b = Vector3.Dot(oc, dir), c = oc.sqrMagnitude - Radius * Radius, disc = b * b - c;
-            if (disc < 0) return null;
+            if (disc < 0 || c < 0) return null;
             float t = -b - (float)Math.Sqrt(disc);
-            if (t < 0) t = -b + (float)Math.Sqrt(disc);
             if (t < 0) return null;
             normal = (origin + dir * t - Center).normalized;
             return t;
@@ -280,8 +279,8 @@ namespace UnityEngine
                 tmax = Math.Min(tmax, t2);
                 if (tmin > tmax) return null;
             }
-            if (hitAxis >= 0) { Vector3 n = Vector3.zero; n[hitAxis] = d[hitAxis] > 0 ? -1 : 1; normal = n; }
-            else normal = -d;
+            if (hitAxis < 0) return null; // a ray starting inside a collider does not see it, as in Unity
+            Vector3 n = Vector3.zero; n[hitAxis] = d[hitAxis] > 0 ? -1 : 1; normal = n;
             return tmin;
         }
 
