@@ -274,6 +274,24 @@ namespace UnityEngine
             }
         }
 
+        // Unity's serializer never leaves a script's serialized field null: arrays and lists are empty,
+        // strings "", and [Serializable] classes (UnityEvent, Sound...) are made.
+        internal static void InitSerialized(Component c)
+        {
+            if (!(c is MonoBehaviour)) return;
+            for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.GetValue(c) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(c, "");
+                    else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && ft.IsSerializable && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null)
+                        f.SetValue(c, Activator.CreateInstance(ft));
+                }
+        }
+
         // ---- Instantiate ----
         internal static Object Clone(Object original, Transform parent, Action<Transform> place = null)
         {

@@ -200,6 +200,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
+            Host.InitSerialized(c);
             Host.Created(c);
             return c;
         }
