@@ -45,7 +45,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, object> values;
-        static string path = DefaultPath;
+        internal static string path = DefaultPath;
         static string DefaultPath => Path.Combine(Path.GetTempPath(), "unity-standin-playerprefs.txt");
 
         internal static void Reset(string file)

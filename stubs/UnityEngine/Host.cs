@@ -31,13 +31,15 @@ namespace UnityEngine
         public static List<Exception> Errors { get; } = new List<Exception>();
         /// <summary>Every message given to Debug.Log, LogWarning and LogError.</summary>
         public static List<string> Log { get; } = new List<string>();
+        /// <summary>The file PlayerPrefs.Save writes; Reset with it to start again from the saved values.</summary>
+        public static string PrefsFile => PlayerPrefs.path;
         /// <summary>When set, Debug messages are also printed.</summary>
         public static bool Echo { get; set; }
 
         /// <summary>A fresh world: no objects, time at zero, empty PlayerPrefs, default input and settings.</summary>
         public static void Reset(string prefsPath = null)
         {
-            foreach (var g in objects.ToList()) g.destroyed = true;
+            foreach (var g in objects.ToList()) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             objects.Clear(); pending.Clear(); destroyQueue.Clear(); scenes.Clear();
             Errors.Clear(); Log.Clear();
             activeScene = -1; pendingLoad = null; fixedAccumulator = 0; building = false;
