@@ -209,9 +209,22 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
+            if ((typeof(UI.Graphic).IsAssignableFrom(type) || type == typeof(Canvas)) && !(transform is RectTransform)) UseRectTransform();
             var c = AddComponentInternal(type);
             if (!Host.building && activeInHierarchy) Host.Activate(c);
             return c;
+        }
+        // A UI component turns the object's Transform into a RectTransform, keeping its place in the hierarchy.
+        void UseRectTransform()
+        {
+            var old = transform;
+            var rect = (RectTransform)Activator.CreateInstance(typeof(RectTransform), true);
+            rect.go = this; rect.CopyFrom(old);
+            rect.parent_ = old.parent_; rect.children = old.children;
+            if (old.parent_ != null) old.parent_.children[old.parent_.children.IndexOf(old)] = rect;
+            foreach (var child in rect.children) child.parent_ = rect;
+            components[components.IndexOf(old)] = rect;
+            transform = rect;
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
