@@ -64,9 +64,10 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         /// <summary>Stand-in: clips given to PlayOneShot, in order.</summary>
         public List<AudioClip> oneShots { get; } = new List<AudioClip>();
-        public void Play() { isPlaying = true; time = 0; }
+        float wait;
+        public void Play() { isPlaying = true; time = 0; wait = 0; }
         public void Play(ulong delay) => Play();
-        public void PlayDelayed(float delay) => Play();
+        public void PlayDelayed(float delay) { Play(); wait = delay; }
         public void PlayOneShot(AudioClip c) => oneShots.Add(c);
         public void PlayOneShot(AudioClip c, float volumeScale) => oneShots.Add(c);
         public void Stop() => isPlaying = false;
@@ -75,6 +76,7 @@ namespace UnityEngine
         internal override void EngineUpdate(float dt)
         {
             if (!isPlaying || !enabled) return;
+            if (wait > 0) { wait -= Time.deltaTime; return; }
             time += Time.deltaTime * Math.Abs(pitch);
             if (clip != null && time >= clip.length) { if (loop) time %= clip.length; else { isPlaying = false; time = 0; } }
         }
