@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
@@ -8,9 +7,6 @@ namespace Game.Tests
     public class AudioTests
     {
         public AudioTests() { Host.Reset(); }
-
-        static void Set(object o, string field, object v) =>
-            o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, v);
 
         // An AudioManager as a scene gives it: named Sounds set in the inspector.
         static AudioManager Manager(params Sound[] sounds)
@@ -42,8 +38,8 @@ namespace Game.Tests
             var s = g.AddComponent<AudioSource>();
             s.volume = volume;
             var d = g.AddComponent<DontDestroyOnLoad>();
-            Set(d, "duration", duration);
-            Set(d, "destruirMusicaEscenaAnterior", previous);
+            Scene.Set(d, ("duration", duration));
+            Scene.Set(d, ("destruirMusicaEscenaAnterior", previous));
             return s;
         }
 
@@ -108,7 +104,7 @@ namespace Game.Tests
                 Manager(area, title);
                 new GameObject("Title").AddComponent<PlayTheme>();
                 zone = Zone(out theme);
-                Set(theme, "themeString", "area");
+                Scene.Set(theme, ("themeString", "area"));
                 player = Player(new Vector3(10, 0, 0));
             });
             Assert.True(title.source.isPlaying);
