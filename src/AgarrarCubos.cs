@@ -291,7 +291,7 @@ public class AgarrarCubos : MonoBehaviour
         if (cuboActual != null)
         {
             cuboActual.transform.SetParent(null);
-            cuboActual.GetComponent<BoxCollider>().enabled = true;
+            cuboActual.GetComponent<BoxCollider>().isTrigger = false;
             cuboActual.GetComponent<Rigidbody>().useGravity = true;
             cubosEnRango.Remove(cuboActual); // Remover el cubo de la lista
             if (cuboActual.GetComponent<VisualEffect>() != null)
