@@ -36,7 +36,7 @@ public class ActivarMensajes : MonoBehaviour
     private IEnumerator MostrarMensajes()
     {
         control.DesactivarControlSinSalirDelAstral(); //CONTROL
-        mainCamera.volumeLayerMask = LayerMask.NameToLayer("Nothing");
+        mainCamera.volumeLayerMask = 0; // Nothing
 
         // Messages run strictly in array order, so durations of 2 and 3 keep control disabled for
         // about 5 s.
