@@ -91,6 +91,7 @@ public class NewGame : MonoBehaviour
 
     [SerializeField] TMP_Dropdown LangDropdown;
     private const string langValue = "GameLang";
+    private int langSave, lenguajeSave;
 
     [SerializeField] Slider musicSlider;
     private const string musicValue = "GameMusic";
@@ -297,12 +298,13 @@ public class NewGame : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps the monitor's current resolution and changes only the fullscreen mode. Indices other
-    /// than 0–2 do nothing.
+    /// Keeps the monitor's current resolution and changes only the fullscreen mode, and stores the
+    /// index. Indices other than 0–2 change nothing on screen.
     /// </summary>
     public void SetScreenMode(int modeIndex)
     {
         Debug.Log("Cambiando modo de pantalla a: " + modeIndex);
+        PlayerPrefs.SetInt(pantallaValue, modeIndex);
 
         switch (modeIndex)
         {
@@ -384,6 +386,8 @@ public class NewGame : MonoBehaviour
         resolutionSave = PlayerPrefs.GetInt(resolutionValue);
         pantallaSave = PlayerPrefs.GetInt(pantallaValue);
         VSyncSave = PlayerPrefs.GetInt(VSyncValue);
+        langSave = PlayerPrefs.GetInt(langValue);
+        lenguajeSave = PlayerPrefs.GetInt("lenguaje");
 
         musicSave = PlayerPrefs.GetFloat(musicValue);
         SFXSave = PlayerPrefs.GetFloat(SFXValue);
@@ -410,6 +414,8 @@ public class NewGame : MonoBehaviour
         PlayerPrefs.SetInt(resolutionValue, resolutionSave);
         PlayerPrefs.SetInt(pantallaValue, pantallaSave);
         PlayerPrefs.SetInt(VSyncValue, VSyncSave);
+        PlayerPrefs.SetInt(langValue, langSave);
+        PlayerPrefs.SetInt("lenguaje", lenguajeSave);
 
         PlayerPrefs.SetFloat(musicValue, musicSave);
         PlayerPrefs.SetFloat(SFXValue, SFXSave);
@@ -674,6 +680,7 @@ public class NewGame : MonoBehaviour
             {
                 case InputDeviceChange.Added:
 
+                    joystickConectado = true;
                     BotonDePanelActivo();
                     Cursor.visible = false;
                     Cursor.lockState = CursorLockMode.Locked;

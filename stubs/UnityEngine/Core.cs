@@ -122,6 +122,7 @@ namespace UnityEngine
 
     public static class Screen
     {
+        static Screen() => Host.onReset += () => { currentResolution = new Resolution { width = 1920, height = 1080 }; fullScreen = true; fullScreenMode = default; };
         static Resolution[] all = { new Resolution { width = 1280, height = 720 }, new Resolution { width = 1920, height = 1080 } };
         public static Resolution[] resolutions { get => all.ToArray(); set => all = value; }
         public static Resolution currentResolution { get; set; } = new Resolution { width = 1920, height = 1080 };
@@ -139,6 +140,7 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
+        static QualitySettings() => Host.onReset += () => { vSyncCount = 1; qualityLevel = 0; };
         public static int vSyncCount { get; set; } = 1;
         public static int qualityLevel { get; private set; }
         public static void SetQualityLevel(int level) => qualityLevel = level;
