@@ -231,7 +231,7 @@ public class EsferaRadar : MonoBehaviour
         sphere02.enabled = true;
         sphereVfx.Play();
         maxScanDistance = maxScanDistanceAux;
-        tiempoScan = maxScanDistance;
+        ScanDistance = maxScanDistance;
         GetComponent<SphereCollider>().enabled = true;
         Player.cantidadEsferas++;
         Player.velocidadCorriendo = Player.velocidadCorriendoAux + 5;

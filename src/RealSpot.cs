@@ -19,7 +19,7 @@ public class RealSpot : MonoBehaviour
             }
             if(Player.rad_azul != null)
             {
-                Player.rad_actual.CerrarRadares();
+                Player.rad_azul.CerrarRadares();
             }
         }
     }

@@ -37,7 +37,7 @@ namespace UnityEngine
         /// <summary>A fresh world: no objects, time at zero, empty PlayerPrefs, default input and settings.</summary>
         public static void Reset(string prefsPath = null)
         {
-            foreach (var g in objects.ToList()) g.destroyed = true;
+            foreach (var g in objects.ToList()) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             objects.Clear(); pending.Clear(); destroyQueue.Clear(); scenes.Clear();
             Errors.Clear(); Log.Clear();
             activeScene = -1; pendingLoad = null; fixedAccumulator = 0; building = false;
