@@ -49,5 +49,13 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("Evento"));
             Assert.Empty(Host.Errors);
         }
+
+        [Fact]
+        public void TheStartPlaysItsLevelThroughToTheSave()
+        {
+            Assert.Equal(0, Program.Main());
+            Assert.Equal(1, PlayerPrefs.GetInt("CantidadFragmentosTotal"));
+            Assert.Equal(1, PlayerPrefs.GetInt("levelInt"));
+        }
     }
 }
