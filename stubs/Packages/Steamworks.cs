@@ -6,6 +6,7 @@ namespace Steamworks
 {
     public static class SteamAPI
     {
+        static SteamAPI() { UnityEngine.Host.onReset += Shutdown; }
         public static bool IsRunning { get; private set; }
         public static bool Init() => IsRunning = true;
         public static void Shutdown() => IsRunning = false;

@@ -130,6 +130,7 @@ namespace UnityEngine
         {
             foreach (var b in AllComponents().OfType<MonoBehaviour>().Where(b => b.awoken && !b.started && b.isActiveAndEnabled).ToList())
             {
+                if (b.destroyed || !b.isActiveAndEnabled) continue; // an earlier Start turned it off
                 b.started = true;
                 Call(b, "Start");
             }
