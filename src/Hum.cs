@@ -472,6 +472,9 @@ public class Hum : MonoBehaviour
             return;
         }
 
+        if (Time.time - lastPauseTime > tiempoEntrePausasIdle)
+        { idleCoroutine = DoIdlePause(); StartCoroutine(idleCoroutine); return; }
+
         if (pointA == null && pointB == null)
         {
             Patroling();

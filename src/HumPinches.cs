@@ -77,9 +77,9 @@ public class HumPinches : MonoBehaviour
                         PosicionPinch(i), Time.deltaTime * (distanciaExpansion / tiempoExpansion));
                 }
 
-                timerExpandido -= Time.deltaTime;
             }
         }
+        timerExpandido -= Time.deltaTime;
 
         if (timerExpansión > 0f)
         {
