@@ -1,5 +1,5 @@
-// What a scene holds for the Hums and the other creatures: prefab assets, the red radar the player carries,
-// a prism with its Hum spawners, Hums and the memories their timelines play.
+// What a scene holds for the Hums and the other creatures: prefab assets, an astral level,
+// the Hum spawners of a prism, Hums and the memories their timelines play.
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Playables;
@@ -18,39 +18,12 @@ public static partial class Scene
         return Obj(name, prefabs.transform, tag);
     }
 
-    /// <summary>The red radar the player carries (its sphere grows with the scan), with the trench volume and the mesh a dash hides.</summary>
-    public static EsferaRadar RedRadar(ThirdPersonChar player, float maxScan = 30)
-    {
-        var r = Obj("EsferaRadar", player.transform, "Esfera", new Vector3(0, 1, 0));
-        Add<Animator>(r);
-        Add<SphereCollider>(r, ("isTrigger", true), ("enabled", false));
-        Add<AgarrarCubos>(r);
-        Add<Esconderse>(player.gameObject, ("volEscondido", Add<Volume>(Obj("VolumenEscondido"))));
-        Add<Atacar>(player.gameObject, ("mesh", player.anim.gameObject));
-        T Part<T>(string n) where T : Component => Add<T>(Obj(n, r.transform));
-        return Add<EsferaRadar>(r, ("esfera", r), ("rojo", true), ("maxScanDistance", maxScan), ("ScanDistance", maxScan),
-            ("decal", Part<DecalProjector>("Decal")), ("decalUI", Part<DecalProjector>("DecalUI")),
-            ("sphere01", Part<MeshRenderer>("Esfera01")), ("sphere02", Part<MeshRenderer>("Esfera02")), ("sphereVfx", Part<VisualEffect>("EsferaVfx")));
-    }
-
-    /// <summary>A prism: the player inside opens the red radar; with humEspecial its child spawners bring Hums.</summary>
-    public static recargaRojo HumPrism(Vector3 position, params (string field, object value)[] fields)
-    {
-        var p = Obj("Prisma", position: position);
-        Add<Animator>(p);
-        Add<BoxCollider>(p, ("enabled", false));
-        Add<SphereCollider>(p, ("isTrigger", true), ("radius", 2f));
-        var prism = Add<recargaRojo>(p, ("particulas", Obj("Particulas", p.transform)), ("humEspecial", true));
-        Set(prism, fields);
-        return prism;
-    }
-
     /// <summary>A level whose player stands in a prism at the origin: in astral mode, the red radar open.</summary>
     public static ThirdPersonChar AstralLevel(params string[] sounds)
     {
         var player = Level(sounds);
-        RedRadar(player);
-        HumPrism(Vector3.zero, ("humEspecial", false));
+        RedRadar(player, 30);
+        Prism(Vector3.zero);
         return player;
     }
 

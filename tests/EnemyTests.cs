@@ -17,7 +17,7 @@ namespace Game.Tests
         static bool Playing(activar_Timeline t) => t.timeline.state == PlayState.Playing;
         /// <summary>A spawner of a prism far off, whose sphere Hums placed in the scene patrol.</summary>
         static void Ir(ThirdPersonChar player, Vector3 donde, float segundos) { player.transform.position = donde; Host.Run(segundos); }
-        static Spawner Lejano() => Scene.HumSpawner(Scene.HumPrism(new Vector3(0, 0, -40), ("humEspecial", false)));
+        static Spawner Lejano() => Scene.HumSpawner(Scene.Prism(new Vector3(0, 0, -40)));
 
         [Fact]
         public void PrismSpawnsHumsOfEachModeInTheirAreasOnce()
@@ -30,8 +30,8 @@ namespace Game.Tests
             Host.Build(() =>
             {
                 player = Scene.Level(Sounds);
-                Scene.RedRadar(player);
-                var prism = Scene.HumPrism(new Vector3(0, 0, 20));
+                Scene.RedRadar(player, 30);
+                var prism = Scene.Prism(new Vector3(0, 0, 20), ("humEspecial", true));
                 memoria = Scene.TimelineMemoria("MemoriaHum").gameObject;
                 var quieto = ("vulnerable", (object)true);
                 GameObject Prefab(string n) => Scene.Hum(Scene.Prefab(n), quieto).gameObject;

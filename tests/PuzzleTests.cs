@@ -12,30 +12,11 @@ namespace Game.Tests
     {
         public PuzzleTests() { Host.Reset(); }
 
-        // The red radar the player carries (EsferaRadar with AgarrarCubos), closed until a prism opens it.
-        static void RedRadar(ThirdPersonChar p)
-        {
-            var r = Scene.Obj("EsferaRoja", p.transform, position: Vector3.up);
-            Scene.Add<SphereCollider>(r, ("isTrigger", true), ("radius", 10f), ("enabled", false));
-            Scene.Add<Animator>(r); Scene.Add<AgarrarCubos>(r);
-            var e = Scene.Obj("Esfera", r.transform);
-            MeshRenderer Malla() => Scene.Add<MeshRenderer>(Scene.Obj("Malla", e.transform));
-            Scene.Add<EsferaRadar>(r, ("esfera", e), ("rojo", true), ("maxScanDistance", 30f), ("sphereVfx", Scene.Add<VisualEffect>(e)),
-                ("decal", Scene.Add<DecalProjector>(e)), ("decalUI", Scene.Add<DecalProjector>(r)), ("sphere01", Malla()), ("sphere02", Malla()));
-        }
-
-        // An astral level: the player stands in a prism that opens the red radar.
+        // An astral level: the player stands in a prism that opens the red radar. The radar is left untagged here:
+        // ActivarPuzzle and Activar_Mecanismo read anything tagged Esfera as a scanning Radar sphere.
         static ThirdPersonChar Astral(params string[] sounds)
         {
-            var p = Scene.Level(sounds); RedRadar(p); Prism(Vector3.zero); return p;
-        }
-
-        static recargaRojo Prism(Vector3 pos)
-        {
-            var g = Scene.Obj("Prisma", position: pos);
-            Scene.Add<Animator>(g); Scene.Add<SphereCollider>(g, ("isTrigger", true), ("radius", 1.5f));
-            Scene.Add<BoxCollider>(g).enabled = false;
-            return Scene.Add<recargaRojo>(g, ("particulas", Scene.Obj("Particulas", g.transform)));
+            var p = Scene.Level(sounds); Scene.RedRadar(p, 30, ("Poder", false)).tag = "Untagged"; Scene.Prism(Vector3.zero); return p;
         }
 
         // A blue or red sphere of fixed size (Radar).
@@ -136,7 +117,7 @@ namespace Game.Tests
             var astrum = Scene.Obj("Astrum", g.transform);
             astrum.SetActive(false);
             return Scene.Add<Puzzle>(g, ("elementos", Scene.Obj("Elementos", g.transform)), ("cartaID", carta),
-                ("prisma", Prism(g.transform.position)), ("astrum", astrum));
+                ("prisma", Scene.Prism(g.transform.position)), ("astrum", astrum));
         }
 
         [Fact]
