@@ -139,6 +139,11 @@ public class LevelManager : MonoBehaviour
         tecladoTag = GameObject.FindGameObjectsWithTag("Teclado");
         joyTag = GameObject.FindGameObjectsWithTag("Joystick");
         
+        if (Nivel1)
+        {
+            Nivel1Config();
+        }
+
         if (resetAlas)
         {
             Player.quitarAlas();
@@ -148,11 +153,6 @@ public class LevelManager : MonoBehaviour
         {
             // Writes the inspector value straight into the saved global wing count.
             PlayerPrefs.SetInt("AlasGlobal", setNumAlas);
-        }
-
-        if (Nivel1)
-        {
-            Nivel1Config();
         }
         // Level 5 marks every blue-tagged animator as already scanned and moves the player to a
         // saved area.

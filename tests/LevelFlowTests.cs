@@ -73,6 +73,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Level1WithFourSavedWingsStartsWithoutThem()
+        {
+            PlayerPrefs.SetInt("AlasGlobal", 4);
+            ThirdPersonChar p = null;
+            Host.Build(() => (p, _) = Level());
+            Host.Frame();
+            Assert.Equal(0, p.cantidadAlasRecolectadas);
+            Assert.Equal(0, PlayerPrefs.GetInt("AlasGlobal"));
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
         public void Level5StartsAtTheSavedAreaAndOpensItsBoxesByWings()
         {
             PlayerPrefs.SetInt("Bosque", 1); PlayerPrefs.SetInt("AlasGlobal", 2); PlayerPrefs.SetInt("CantidadMemoriasRecolectadasBosque", 4);
