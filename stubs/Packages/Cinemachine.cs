@@ -9,17 +9,12 @@ namespace Cinemachine
     [Serializable]
     public struct AxisState
     {
-        public float Value;
         public float m_MaxSpeed;
         public bool m_InvertInput;
-        public string m_InputAxisName;
-        public float m_InputAxisValue;
     }
 
     public interface ICinemachineCamera
     {
-        int Priority { get; set; }
-        GameObject VirtualCameraGameObject { get; }
     }
 
     public abstract class CinemachineVirtualCameraBase : MonoBehaviour, ICinemachineCamera
@@ -30,7 +25,6 @@ namespace Cinemachine
         public int Priority { get => m_Priority; set => m_Priority = value; }
         public Transform Follow { get => m_Follow; set => m_Follow = value; }
         public Transform LookAt { get => m_LookAt; set => m_LookAt = value; }
-        public GameObject VirtualCameraGameObject => gameObject;
     }
 
     public class CinemachineVirtualCamera : CinemachineVirtualCameraBase
@@ -49,7 +43,6 @@ namespace Cinemachine
     public class CinemachineBasicMultiChannelPerlin : CinemachineComponentBase
     {
         public float m_AmplitudeGain = 1;
-        public float m_FrequencyGain = 1;
     }
 
     public class CinemachineBrain : MonoBehaviour

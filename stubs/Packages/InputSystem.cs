@@ -13,8 +13,6 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetButtonDown(string name) => InputSystem.InputSystem.State(name).pressFrame == Time.frameCount;
-        public static bool GetButtonUp(string name) => InputSystem.InputSystem.State(name).releaseFrame == Time.frameCount;
-        public static bool GetButton(string name) => InputSystem.InputSystem.State(name).pressed;
     }
 }
 
@@ -24,15 +22,10 @@ namespace UnityEngine.InputSystem
 
     public class InputDevice
     {
-        public string name { get; protected set; }
-        public bool added { get; internal set; }
     }
     public class Gamepad : InputDevice
     {
-        public Gamepad() { name = "Gamepad"; }
-        public static Gamepad current => InputSystem.GetDevice<Gamepad>();
     }
-    public class Keyboard : InputDevice { public static Keyboard current { get; } = new Keyboard(); }
 
     public static class InputSystem
     {
@@ -40,7 +33,6 @@ namespace UnityEngine.InputSystem
         static readonly Dictionary<string, ActionState> states = new Dictionary<string, ActionState>();
         static readonly List<InputDevice> plugged = new List<InputDevice>();
         public static event Action<InputDevice, InputDeviceChange> onDeviceChange;
-        public static IReadOnlyList<InputDevice> devices => plugged;
         public static T GetDevice<T>() where T : InputDevice => plugged.OfType<T>().LastOrDefault();
 
         static InputSystem() { Host.onReset += () => { states.Clear(); plugged.Clear(); onDeviceChange = null; }; }
@@ -66,7 +58,6 @@ namespace UnityEngine.InputSystem
         public string id { get; set; }
         public string path { get; set; }
         public string overridePath { get; set; }
-        public string action { get; set; }
         public string effectivePath => string.IsNullOrEmpty(overridePath) ? path : overridePath;
     }
 
@@ -76,18 +67,16 @@ namespace UnityEngine.InputSystem
         public InputAction(string name, string binding = null)
         {
             this.name = name;
-            bindingList = binding == null ? new InputBinding[0] : new[] { new InputBinding { id = Guid.NewGuid().ToString(), path = binding, action = name } };
+            bindingList = binding == null ? new InputBinding[0] : new[] { new InputBinding { id = Guid.NewGuid().ToString(), path = binding } };
         }
         public string name { get; }
         public InputActionMap actionMap { get; internal set; }
-        public bool enabled { get; private set; }
         public IReadOnlyList<InputBinding> bindings => bindingList;
-        public void Enable() => enabled = true;
-        public void Disable() => enabled = false;
+        public void Enable() { }
+        public void Disable() { }
         InputSystem.ActionState S => InputSystem.State(name);
         public bool triggered => S.pressFrame == Time.frameCount;
         public bool IsPressed() => S.pressed;
-        public bool WasPressedThisFrame() => S.pressFrame == Time.frameCount;
         public bool WasReleasedThisFrame() => S.releaseFrame == Time.frameCount;
         public T ReadValue<T>() where T : struct
         {
@@ -108,9 +97,7 @@ namespace UnityEngine.InputSystem
             list.Add(a);
             return a;
         }
-        public InputActionAsset asset { get; internal set; }
         public InputAction FindAction(string n) => actions.FirstOrDefault(a => a.name == n);
-        public InputAction this[string n] => FindAction(n) ?? throw new KeyNotFoundException("Cannot find action '" + n + "'");
         public void Enable() { foreach (var a in actions) a.Enable(); }
         public void Disable() { foreach (var a in actions) a.Disable(); }
     }
@@ -119,9 +106,8 @@ namespace UnityEngine.InputSystem
     {
         readonly List<InputActionMap> maps = new List<InputActionMap>();
         public IReadOnlyList<InputActionMap> actionMaps => maps;
-        public void AddActionMap(InputActionMap m) { m.asset = this; maps.Add(m); }
+        public void AddActionMap(InputActionMap m) { maps.Add(m); }
         public InputAction FindAction(string n) => maps.Select(m => m.FindAction(n)).FirstOrDefault(a => a != null);
-        public InputActionMap FindActionMap(string n) => maps.FirstOrDefault(m => m.name == n);
         public InputAction this[string n] => FindAction(n) ?? throw new KeyNotFoundException("Cannot find action '" + n + "'");
         public void Enable() { foreach (var m in maps) m.Enable(); }
         public void Disable() { foreach (var m in maps) m.Disable(); }
@@ -146,12 +132,6 @@ namespace UnityEngine.InputSystem
                             a.bindingList[k].overridePath = path;
             }
         }
-        public static string SaveBindingOverridesAsJson(this InputActionAsset asset) =>
-            JsonSerializer.Serialize(new
-            {
-                bindings = Actions(asset).SelectMany(a => a.bindingList.Where(b => !string.IsNullOrEmpty(b.overridePath))
-                    .Select(b => new { action = a.actionMap.name + "/" + a.name, b.id, path = b.overridePath }))
-            });
         public static void RemoveAllBindingOverrides(this InputActionAsset asset) { foreach (var m in asset.actionMaps) m.RemoveAllBindingOverrides(); }
         public static void RemoveAllBindingOverrides(this InputActionMap map)
         {
@@ -162,16 +142,15 @@ namespace UnityEngine.InputSystem
     public class PlayerInput : Behaviour
     {
         public InputActionAsset actions { get; set; }
-        public string currentControlScheme => InputSystem.GetDevice<Gamepad>() != null ? "Gamepad" : "Keyboard&Mouse";
     }
 }
 
 namespace UnityEngine.InputSystem.Controls
 {
-    public class ButtonControl { public bool isPressed { get; internal set; } }
+    internal static class Placeholder { }
 }
 
 namespace UnityEngine.InputSystem.DualShock
 {
-    public class DualShockGamepad : Gamepad { }
+    internal static class Placeholder { }
 }

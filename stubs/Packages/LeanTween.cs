@@ -22,13 +22,11 @@ public class LTDescr
     public LTDescr setEase(LeanTweenType e) { ease = e; return this; }
     public LTDescr setOnComplete(Action a) { onComplete = a; return this; }
     public LTDescr setLoopClamp() { loop = true; return this; }
-    public LTDescr setDelay(float d) { elapsed = -d; return this; }
 
     internal bool Advance(float dt)
     {
         if (target == null) return false;
         elapsed += dt;
-        if (elapsed < 0) return true;
         float t = duration <= 0 ? 1 : Math.Min(1, elapsed / duration);
         apply(Ease(ease, t));
         if (t < 1) return true;
@@ -92,6 +90,4 @@ public static class LeanTween
         Quaternion from = g.transform.localRotation;
         return Add(g, time, k => g.transform.localRotation = from * Quaternion.AngleAxis(add * k, axis));
     }
-    public static bool isTweening(GameObject g) => tweens.Exists(t => t.target == g);
-    public static void cancel(GameObject g) => tweens.RemoveAll(t => t.target == g);
 }

@@ -21,11 +21,9 @@ namespace UnityEngine.Localization
     [Serializable]
     public class LocalizedString
     {
-        public LocalizedString() { }
         public LocalizedString(string table, string entry) { TableReference = table; TableEntryReference = entry; }
         public string TableReference { get; set; }
         public string TableEntryReference { get; set; }
-        public bool IsEmpty => string.IsNullOrEmpty(TableEntryReference);
         public string GetLocalizedString() => LocalizationSettings.Lookup(TableReference, TableEntryReference);
     }
 }

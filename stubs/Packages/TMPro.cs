@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro (TMPro): text components that keep their text, colour and visible characters,
+// Stand-in for TextMesh Pro (TMPro): text components that keep their text and colour,
 // and the dropdown that keeps its options and fires onValueChanged only on a change.
 using System;
 using System.Collections.Generic;
@@ -12,19 +12,13 @@ namespace TMPro
     {
         string t = "";
         public string text { get => t; set => t = value ?? ""; }
-        public float fontSize { get; set; } = 36;
-        public int maxVisibleCharacters { get; set; } = 99999;
-        public void SetText(string s) => text = s;
-        public void ForceMeshUpdate() { }
     }
     public class TextMeshProUGUI : TMP_Text { }
-    public class TextMeshPro : TMP_Text { }
 
     public class TMP_Dropdown : Selectable
     {
         public class OptionData
         {
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
             public string text { get; set; }
         }
@@ -43,10 +37,8 @@ namespace TMPro
                 v = c; RefreshShownValue(); onValueChanged.Invoke(c);
             }
         }
-        public void SetValueWithoutNotify(int x) { v = x; RefreshShownValue(); }
         public void ClearOptions() { options.Clear(); v = 0; }
         public void AddOptions(List<string> list) { foreach (var s in list) options.Add(new OptionData(s)); }
-        public void AddOptions(List<OptionData> list) => options.AddRange(list);
         public void RefreshShownValue() { if (captionText != null && v < options.Count) captionText.text = options[v].text; }
     }
 }

@@ -12,17 +12,14 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; private set; }
-        internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; timeScale = 1; frameCount = 0; }
+        internal static void Reset() { time = deltaTime = unscaledTime = 0; timeScale = 1; frameCount = 0; }
         internal static void BeginFrame(float seconds)
         {
             frameCount++;
-            unscaledDeltaTime = seconds; unscaledTime += seconds;
+            unscaledTime += seconds;
             deltaTime = seconds * timeScale; time += deltaTime;
         }
     }
@@ -32,14 +29,12 @@ namespace UnityEngine
         static void Write(string kind, object m)
         {
             Host.Log.Add(kind + m);
-            if (Host.Echo) Console.WriteLine(kind + m);
         }
         public static void Log(object m) => Write("", m);
         public static void LogWarning(object m) => Write("Warning: ", m);
         public static void LogError(object m) => Write("Error: ", m);
         public static void LogException(Exception e) { Host.Fail(e); Write("Exception: ", e); }
         public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float duration = 0) { }
-        public static void DrawRay(Vector3 a, Vector3 d, Color c = default, float duration = 0) { }
     }
 
     public static class PlayerPrefs
@@ -77,7 +72,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float def = 0) => Values.TryGetValue(key, out var v) && v is float f ? f : def;
         public static string GetString(string key, string def = "") => Values.TryGetValue(key, out var v) && v is string s ? s : def;
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
         public static void DeleteAll() => Values.Clear();
         public static void Save() => File.WriteAllLines(path, Values.Select(kv =>
             (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Uri.EscapeDataString(kv.Key) + "\t" +
@@ -90,7 +84,6 @@ namespace UnityEngine
     {
         public static int targetFrameRate { get; set; } = -1;
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
-        public static bool isPlaying => true;
         /// <summary>Stand-in: the addresses opened, in order.</summary>
         public static List<string> OpenedURLs { get; } = new List<string>();
         /// <summary>Stand-in: set once Quit was called.</summary>
@@ -107,9 +100,8 @@ namespace UnityEngine
     {
         public static CursorLockMode lockState { get; set; }
         public static bool visible { get; set; } = true;
-        public static Texture2D texture { get; private set; }
-        public static void SetCursor(Texture2D tex, Vector2 hotspot, CursorMode mode) => texture = tex;
-        internal static void Reset() { lockState = CursorLockMode.None; visible = true; texture = null; }
+        public static void SetCursor(Texture2D tex, Vector2 hotspot, CursorMode mode) { }
+        internal static void Reset() { lockState = CursorLockMode.None; visible = true; }
     }
 
     public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
@@ -144,7 +136,6 @@ namespace UnityEngine
         public static int vSyncCount { get; set; } = 1;
         public static int qualityLevel { get; private set; }
         public static void SetQualityLevel(int level) => qualityLevel = level;
-        public static void SetQualityLevel(int level, bool applyExpensiveChanges) => qualityLevel = level;
     }
 
     public static class Resources
@@ -156,8 +147,6 @@ namespace UnityEngine
     {
         public static Color color { get; set; }
         public static void DrawWireSphere(Vector3 c, float r) { }
-        public static void DrawWireCube(Vector3 c, Vector3 s) { }
-        public static void DrawLine(Vector3 a, Vector3 b) { }
     }
 
     public class YieldInstruction { }
@@ -171,19 +160,13 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
     }
-    public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
 
     public class AsyncOperation : YieldInstruction
     {
         internal int sceneIndex;
         public bool isDone { get; private set; }
-        public float progress { get; private set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
-        internal void Finish() { isDone = true; progress = 1; completed?.Invoke(this); }
-        internal void Loading() => progress = 0.9f;
+        internal void Finish() { isDone = true; }
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class SerializeField : Attribute { }
@@ -191,12 +174,12 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = true)]
-    public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
+    public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float h) { } }
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute(int min, int max) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class NonReorderable : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class GradientUsageAttribute : Attribute { public GradientUsageAttribute(bool hdr) { } }
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class CreateAssetMenu : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
+    public sealed class CreateAssetMenu : Attribute { public string fileName { get; set; } public string menuName { get; set; } }
 }

@@ -33,8 +33,6 @@ namespace UnityEngine
         public static List<string> Log { get; } = new List<string>();
         /// <summary>The file PlayerPrefs.Save writes; Reset with it to start again from the saved values.</summary>
         public static string PrefsFile => PlayerPrefs.path;
-        /// <summary>When set, Debug messages are also printed.</summary>
-        public static bool Echo { get; set; }
 
         /// <summary>A fresh world: no objects, time at zero, empty PlayerPrefs, default input and settings.</summary>
         public static void Reset(string prefsPath = null)

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's modules as plain state: SceneManagement (the host's build scene list),
 // Audio mixers, AI navigation (straight-line agents), Playables (PlayableDirector), VFX, Video, Rendering
-// volumes, HDRP decals and camera data, and the Serialization attribute.
+// volumes, HDRP decals and camera data, and the Serialization namespace.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,13 +14,11 @@ namespace UnityEngine.SceneManagement
     {
         public int buildIndex { get; internal set; }
         public string name { get; internal set; }
-        public bool isLoaded => buildIndex >= 0;
     }
 
     public static class SceneManager
     {
         public static Action<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCountInBuildSettings => Host.scenes.Count;
         public static Scene GetActiveScene() => new Scene
         {
             buildIndex = Host.activeScene,
@@ -39,7 +37,6 @@ namespace UnityEngine.SceneManagement
         {
             if (index < 0 || index >= Host.scenes.Count) throw new ArgumentException("Scene with build index " + index + " couldn't be loaded");
             var op = new AsyncOperation { sceneIndex = index };
-            op.Loading();
             Host.pendingLoad = op;
             return op;
         }
@@ -56,7 +53,6 @@ namespace UnityEngine.Audio
     }
     public class AudioMixerGroup : Object
     {
-        public AudioMixer audioMixer { get; set; }
     }
 }
 
@@ -65,8 +61,6 @@ namespace UnityEngine.AI
     public struct NavMeshHit
     {
         public Vector3 position { get; set; }
-        public Vector3 normal { get; set; }
-        public bool hit { get; set; }
     }
 
     public static class NavMesh
@@ -74,7 +68,7 @@ namespace UnityEngine.AI
         public const int AllAreas = -1;
         public static bool SamplePosition(Vector3 source, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = source, normal = Vector3.up, hit = true };
+            hit = new NavMeshHit { position = source };
             return true;
         }
     }
@@ -85,27 +79,21 @@ namespace UnityEngine.AI
         bool hasPath;
         public float speed { get; set; } = 3.5f;
         public float acceleration { get; set; } = 8;
-        public float angularSpeed { get; set; } = 120;
         public float stoppingDistance { get; set; }
         public bool isStopped { get; set; }
         public bool updateRotation { get; set; } = true;
         public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
         public bool pathPending => false;
         public bool isPathStale => false;
-        public bool hasPath_ => hasPath;
         public Vector3 destination { get => dest; set => SetDestination(value); }
         public float remainingDistance => hasPath ? Vector3.Distance(transform.position, dest) : 0;
-        public Vector3 velocity { get; set; }
         public bool SetDestination(Vector3 target) { dest = target; hasPath = true; return true; }
-        public void ResetPath() => hasPath = false;
-        public bool Warp(Vector3 p) { transform.position = p; return true; }
         internal override void EngineUpdate(float dt)
         {
-            if (!enabled || isStopped || !hasPath) { velocity = Vector3.zero; return; }
+            if (!enabled || isStopped || !hasPath) return;
             Vector3 pos = transform.position, to = dest - pos;
-            if (to.magnitude <= stoppingDistance) { velocity = Vector3.zero; return; }
+            if (to.magnitude <= stoppingDistance) return;
             Vector3 next = Vector3.MoveTowards(pos, dest, speed * Time.deltaTime);
-            velocity = Time.deltaTime > 0 ? (next - pos) / Time.deltaTime : Vector3.zero;
             if (updateRotation && new Vector3(to.x, 0, to.z).sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(new Vector3(to.x, 0, to.z));
             transform.position = next;
         }
@@ -126,7 +114,6 @@ namespace UnityEngine.Playables
     {
         internal PlayableDirector director;
         public bool IsPlaying() => director != null && director.state == PlayState.Playing;
-        public bool IsValid() => director != null;
     }
 
     public class PlayableDirector : Behaviour
@@ -138,13 +125,10 @@ namespace UnityEngine.Playables
         public DirectorWrapMode extrapolationMode { get; set; } = DirectorWrapMode.None;
         public bool playOnAwake { get; set; } = true;
         public PlayableGraph playableGraph => new PlayableGraph { director = this };
-        public event Action<PlayableDirector> played, paused, stopped;
-        public void Play() { state = PlayState.Playing; played?.Invoke(this); }
-        public void Play(PlayableAsset asset) { playableAsset = asset; Play(); }
-        public void Pause() { state = PlayState.Paused; paused?.Invoke(this); }
+        public void Play() { state = PlayState.Playing; }
+        public void Pause() { state = PlayState.Paused; }
         public void Resume() => state = PlayState.Playing;
-        public void Stop() { state = PlayState.Paused; time = 0; stopped?.Invoke(this); }
-        public void Evaluate() { }
+        public void Stop() { state = PlayState.Paused; time = 0; }
         void OnEnable() { if (playOnAwake && playableAsset != null && state != PlayState.Playing) Play(); }
         internal override void EngineUpdate(float dt)
         {
@@ -163,20 +147,9 @@ namespace UnityEngine.VFX
     public class VisualEffect : Behaviour
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        public bool isPlaying { get; private set; } = true;
-        public float playRate { get; set; } = 1;
-        public bool pause { get; set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Reinit() { }
-        public void SendEvent(string name) => values["event:" + name] = true;
+        public void Play() { }
+        public void Stop() { }
         public void SetFloat(string n, float v) => values[n] = v;
-        public float GetFloat(string n) => values.TryGetValue(n, out var v) && v is float f ? f : 0;
-        public void SetInt(string n, int v) => values[n] = v;
-        public int GetInt(string n) => values.TryGetValue(n, out var v) && v is int i ? i : 0;
-        public void SetBool(string n, bool v) => values[n] = v;
-        public void SetVector3(string n, Vector3 v) => values[n] = v;
-        public bool HasFloat(string n) => values.ContainsKey(n);
     }
 }
 
@@ -197,8 +170,6 @@ namespace UnityEngine.Video
         public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
-        public void Pause() => isPlaying = false;
-        public void Stop() { isPlaying = false; time = 0; }
         void OnEnable() { if (playOnAwake) Play(); }
         internal override void EngineUpdate(float dt)
         {
@@ -213,12 +184,9 @@ namespace UnityEngine.Video
 
 namespace UnityEngine.Rendering
 {
-    public class VolumeProfile : ScriptableObject { }
     public class Volume : Behaviour
     {
         public float weight { get; set; } = 1;
-        public float priority { get; set; }
-        public VolumeProfile profile { get; set; }
     }
 }
 
@@ -227,8 +195,6 @@ namespace UnityEngine.Rendering.HighDefinition
     public class DecalProjector : Behaviour
     {
         public Vector3 size { get; set; } = Vector3.one;
-        public float fadeFactor { get; set; } = 1;
-        public Material material { get; set; }
     }
 
     public class HDAdditionalCameraData : Behaviour
@@ -240,8 +206,7 @@ namespace UnityEngine.Rendering.HighDefinition
 
 namespace UnityEngine.Serialization
 {
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
+    internal static class Placeholder { }
 }
 
 namespace VisualDesignCafe.Rendering.Nature { internal static class Placeholder { } }

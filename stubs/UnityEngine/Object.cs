@@ -8,8 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52 }
-
     public class Object
     {
         string _name;
@@ -17,8 +15,6 @@ namespace UnityEngine
         internal int id = ++nextId;
         static int nextId;
         public virtual string name { get => _name; set => _name = value; }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
@@ -36,13 +32,9 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.keptOnLoad = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Host.Clone(original, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Host.Clone(original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Host.Clone(original, parent);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Instantiate(original, position, rotation, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
             => (T)Host.Clone(original, parent, t => { t.position = position; t.rotation = rotation; });
-        public static Object Instantiate(Object original) => Host.Clone(original, null);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
@@ -62,13 +54,9 @@ namespace UnityEngine
         public override string name { get => go.name; set => go.name = value; }
         public bool CompareTag(string t) => go.CompareTag(t);
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public bool TryGetComponent<T>(out T c) => go.TryGetComponent(out c);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>() => go.GetComponentsInParent<T>();
         public void SendMessage(string method, object value = null) => go.SendMessage(method, value);
         internal virtual void CopyFrom(Component src) { }
         internal virtual void EngineUpdate(float dt) { }
@@ -111,7 +99,6 @@ namespace UnityEngine
     {
         internal List<Coroutine> coroutines = new List<Coroutine>();
         internal List<Host.Invocation> invokes = new List<Host.Invocation>();
-        public bool useGUILayout { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -150,10 +137,7 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => invokes.Add(new Host.Invocation { method = methodName, at = Time.time + time, rate = -1 });
         public void InvokeRepeating(string methodName, float time, float rate) =>
             invokes.Add(new Host.Invocation { method = methodName, at = Time.time + time, rate = rate });
-        public void CancelInvoke() => invokes.Clear();
         public void CancelInvoke(string methodName) => invokes.RemoveAll(i => i.method == methodName);
-        public bool IsInvoking(string methodName) => invokes.Any(i => i.method == methodName);
-        public bool IsInvoking() => invokes.Count > 0;
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -170,9 +154,7 @@ namespace UnityEngine
         public int layer { get; set; }
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
-        public bool isStatic { get; set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -228,7 +210,6 @@ namespace UnityEngine
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
-        public bool TryGetComponent<T>(out T c) { c = GetComponent<T>(); return c != null; }
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>

@@ -14,8 +14,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string name) => Array.IndexOf(builtIn, name) is int i && i >= 0 && name != "" ? i : -1;
-        public static string LayerToName(int layer) => layer >= 0 && layer < builtIn.Length ? builtIn[layer] : "";
-        public static int GetMask(params string[] names) => names.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }
 
     public abstract class Collider : Component
@@ -24,7 +22,6 @@ namespace UnityEngine
         public bool enabled { get => _enabled; set => _enabled = value; }
         public bool isTrigger { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
-        public Bounds bounds { get { var (min, max) = Box(); return new Bounds((min + max) / 2, max - min); } }
         internal abstract (Vector3 min, Vector3 max) Box();
         internal virtual bool Overlaps(Collider o)
         {
@@ -73,8 +70,6 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : BoxCollider { }
-
     [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
     public class CharacterController : Collider
@@ -83,10 +78,7 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         public Vector3 center { get; set; }
         public float stepOffset { get; set; } = 0.3f;
-        public float slopeLimit { get; set; } = 45;
-        public float skinWidth { get; set; } = 0.08f;
         public bool isGrounded { get; private set; }
-        public Vector3 velocity { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
         internal override (Vector3, Vector3) Box()
         {
@@ -96,29 +88,18 @@ namespace UnityEngine
         }
         public CollisionFlags Move(Vector3 motion)
         {
-            Vector3 start = transform.position;
             collisionFlags = Physics.Sweep(this, motion, out var hits);
             isGrounded = (collisionFlags & CollisionFlags.Below) != 0;
-            float dt = Time.deltaTime;
-            velocity = dt > 0 ? (transform.position - start) / dt : Vector3.zero;
-            foreach (var (col, normal) in hits)
-                gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit(this, col, normal, motion));
+            foreach (var (_, normal) in hits)
+                gameObject.SendMessage("OnControllerColliderHit", new ControllerColliderHit(normal));
             return collisionFlags;
         }
-        public bool SimpleMove(Vector3 speed) { Move((speed + Physics.gravity) * Time.deltaTime); return isGrounded; }
     }
 
     public class ControllerColliderHit
     {
-        public ControllerColliderHit(CharacterController c, Collider hit, Vector3 n, Vector3 dir)
-        { controller = c; collider = hit; normal = n; moveDirection = dir.normalized; point = hit.ClosestPoint(c.transform.position); }
-        public CharacterController controller { get; }
-        public Collider collider { get; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
+        public ControllerColliderHit(Vector3 n) { normal = n; }
         public Vector3 normal { get; }
-        public Vector3 point { get; }
-        public Vector3 moveDirection { get; }
     }
 
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
@@ -127,13 +108,11 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1;
         public float drag { get; set; }
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
         public RigidbodyConstraints constraints { get; set; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
         public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
         {
             switch (mode)
@@ -144,8 +123,6 @@ namespace UnityEngine
                 default: velocity += f; break;
             }
         }
-        public void MovePosition(Vector3 p) => transform.position = p;
-        public bool IsSleeping() => velocity == Vector3.zero;
         internal void Integrate(float dt)
         {
             if (isKinematic || constraints == RigidbodyConstraints.FreezeAll) return;
@@ -168,34 +145,12 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
-    }
-
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-
-    public struct Bounds
-    {
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; }
-        public Vector3 extents => size / 2;
-        public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
-    }
-
-    public struct Ray
-    {
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 origin { get; set; }
-        public Vector3 direction { get; set; }
     }
 
     public static class Physics
     {
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         internal static void Reset() => touching.Clear();
 
@@ -302,11 +257,7 @@ namespace UnityEngine
         }
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
             => Raycast(origin, direction, out _, maxDistance, layerMask);
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-            => Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
         public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) =>
             Solid(layerMask).Any(c => Vector3.Distance(c.ClosestPoint(position), position) <= radius);
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers) =>
-            Live().Where(c => (layerMask & 1 << c.gameObject.layer) != 0 && Vector3.Distance(c.ClosestPoint(position), position) <= radius).ToArray();
     }
 }

@@ -14,8 +14,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction a) => listeners.Add(a);
-        public void RemoveListener(UnityAction a) => listeners.Remove(a);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() { foreach (var a in listeners.ToArray()) a(); }
     }
 
@@ -24,8 +22,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> a) => listeners.Add(a);
-        public void RemoveListener(UnityAction<T0> a) => listeners.Remove(a);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke(T0 v) { foreach (var a in listeners.ToArray()) a(v); }
     }
 }
@@ -54,27 +50,17 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
-        public Material material { get; set; }
-        public RectTransform rectTransform => transform as RectTransform;
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color = new Color(color.r, color.g, color.b, alpha);
     }
     public class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1;
-        public FillMethod fillMethod { get; set; }
     }
     public class RawImage : MaskableGraphic { public Texture texture { get; set; } }
-    public class Text : MaskableGraphic { public string text { get; set; } = ""; }
 
     public class Selectable : UIBehaviour
     {
-        public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
         public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
     }
 
@@ -90,7 +76,6 @@ namespace UnityEngine.UI
         bool on;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public bool isOn { get => on; set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
-        public void SetIsOnWithoutNotify(bool v) => on = v;
     }
 
     public class Slider : Selectable
@@ -101,7 +86,6 @@ namespace UnityEngine.UI
         public float minValue { get; set; }
         public float maxValue { get; set; } = 1;
         public bool wholeNumbers { get; set; }
-        public RectTransform fillRect { get; set; }
         public float value
         {
             get => v;
@@ -113,10 +97,5 @@ namespace UnityEngine.UI
                 v = c; onValueChanged.Invoke(c);
             }
         }
-        public float normalizedValue => maxValue == minValue ? 0 : (v - minValue) / (maxValue - minValue);
-        public void SetValueWithoutNotify(float x) => v = Mathf.Clamp(x, minValue, maxValue);
     }
-
-    public class CanvasScaler : UIBehaviour { }
-    public class LayoutGroup : UIBehaviour { }
 }
