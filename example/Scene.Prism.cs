@@ -1,5 +1,5 @@
 // The astral pieces of a level, as its scene file holds them: the player's red radar (the scan sphere that
-// opens in astral mode, with its cube grabber), the prism that opens it, and a blue radar sphere.
+// opens in astral mode, with its cube grabber), the prism that opens it.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Rendering.HighDefinition;
@@ -34,16 +34,5 @@ public static partial class Scene
         var prism = Add<recargaRojo>(p, ("particulas", Obj("Particulas", p.transform)));
         Set(prism, fields);
         return prism;
-    }
-
-    /// <summary>A blue radar sphere: it sits at its smallest size until the player walks in, then opens and closes.</summary>
-    public static Radar BlueRadar(Vector3 position, params (string field, object value)[] fields)
-    {
-        var r = Obj("RadarAzul", tag: "EsferaAzul", position: position);
-        Add<SphereCollider>(r, ("isTrigger", true));
-        Add<MeshRenderer>(r);
-        var radar = Add<Radar>(r, ("azul", true), ("maxScanDistance", 20f), ("decal", Add<DecalProjector>(Obj("Decal", r.transform))));
-        Set(radar, fields);
-        return radar;
     }
 }

@@ -69,9 +69,11 @@ namespace Game.Tests
         {
             Radar blue = null;
             MeshRenderer mesh = null;
+            Cubo cubo = null;
             Level(() =>
             {
-                blue = Scene.BlueRadar(Vector3.zero);
+                cubo = Prefabs.Cube(30, 30);
+                blue = Prefabs.BlueRadar(Vector3.zero);
                 var f = Zone("Fragmento", new Vector3(0, 0, 7), "Fragmento", 1);
                 mesh = Scene.Add<MeshRenderer>(Scene.Obj("Mesh", f.transform));
                 Scene.Add<FragmentoMemoria>(f, ("mesh", mesh.gameObject), ("vfxFragmento", Scene.Add<VisualEffect>(f)));
@@ -85,8 +87,11 @@ namespace Game.Tests
             Host.Run(1f);
             Assert.True(blue.ScanDistance < 19);
 
+            player.cuboActual = cubo; // held, as AgarrarCubos leaves it
+            cubo.transform.position = new Vector3(2, 6, 8);
             Go(0, -40);
             Assert.True(!player.enAstral && player.rad_azul == null && player.rad_actual == null && player.radares.Count == 0);
+            Assert.Equal(new Vector3(30, 0.5f, 30), cubo.transform.position);
             Assert.True(blue.ScanDistance == blue.minScanDistance && Emission() == Color.white * 0);
             Assert.Empty(Host.Errors);
         }
@@ -187,7 +192,7 @@ namespace Game.Tests
             Radar blue = null;
             Level(() =>
             {
-                blue = Scene.BlueRadar(Vector3.zero, ("Poder", true));
+                blue = Prefabs.BlueRadar(Vector3.zero, ("Poder", true));
                 Scene.Add<RealSpot>(Zone("RealSpot", new Vector3(0, 0, 6)));
                 Scene.Prism(new Vector3(60, 0, 0));
                 Scene.Add<BossBuho>(Zone("Buho", new Vector3(60, 0, 0), size: 8));
@@ -223,7 +228,7 @@ namespace Game.Tests
             bool evento = false;
             Level(() =>
             {
-                Scene.BlueRadar(Vector3.zero);
+                Prefabs.BlueRadar(Vector3.zero);
                 poder = Piramide(new Vector3(0, 0, 7), false);
                 cubo = Piramide(new Vector3(0, 0, -7), true);
             });

@@ -17,7 +17,7 @@ namespace Game.Tests
         static bool Playing(activar_Timeline t) => t.timeline.state == PlayState.Playing;
         /// <summary>A spawner of a prism far off, whose sphere Hums placed in the scene patrol.</summary>
         static void Ir(ThirdPersonChar player, Vector3 donde, float segundos) { player.transform.position = donde; Host.Run(segundos); }
-        static Spawner Lejano() => Scene.HumSpawner(Scene.Prism(new Vector3(0, 0, -40)));
+        static Spawner Lejano() => Prefabs.HumSpawner(Scene.Prism(new Vector3(0, 0, -40)));
 
         [Fact]
         public void PrismSpawnsHumsOfEachModeInTheirAreasOnce()
@@ -32,17 +32,17 @@ namespace Game.Tests
                 player = Scene.Level(Sounds);
                 Scene.RedRadar(player, 30);
                 var prism = Scene.Prism(new Vector3(0, 0, 20), ("humEspecial", true));
-                memoria = Scene.TimelineMemoria("MemoriaHum").gameObject;
+                memoria = Prefabs.TimelineMemoria("MemoriaHum").gameObject;
                 var quieto = ("vulnerable", (object)true);
-                GameObject Prefab(string n) => Scene.Hum(Scene.Prefab(n), quieto).gameObject;
-                random = Scene.HumSpawner(prism, ("random", true), ("cantidadEnemigos", 3), ("maxShiny", 2), ("center", new Vector3(0, 0, 15)),
+                GameObject Prefab(string n) => Prefabs.Hum(Prefabs.Prefab(n), quieto).gameObject;
+                random = Prefabs.HumSpawner(prism, ("random", true), ("cantidadEnemigos", 3), ("maxShiny", 2), ("center", new Vector3(0, 0, 15)),
                     ("Enemigo", Prefab("Hum")), ("EnemigoShiny", Prefab("HumShiny")), ("unHumConMemoria", true), ("humConMemoria", Prefab("HumMemoria")), ("memoria", memoria));
-                Scene.HumSpawner(prism, ("item", true), ("exclusionRange", 3f), ("Enemigo", Scene.Prefab("Uva")));
-                var grupo = Scene.Prefab("GrupoHum");
-                Scene.Hum(Scene.Obj("Hum", grupo.transform), ("pointA", Scene.Obj("A", grupo.transform).transform), ("pointB", Scene.Obj("B", grupo.transform).transform), quieto);
-                Scene.HumSpawner(prism, ("cantidadEnemigos", 2), ("center", new Vector3(0, 0, -15)), ("Enemigo", grupo));
-                Scene.HumSpawner(prism, ("energia", true), ("cantidadEnemigos", 1), ("center", new Vector3(15, 0, 0)));
-                orbe = Scene.OrbeEnergia(new Vector3(50, 0, 50));
+                Prefabs.HumSpawner(prism, ("item", true), ("exclusionRange", 3f), ("Enemigo", Prefabs.Prefab("Uva")));
+                var grupo = Prefabs.Prefab("GrupoHum");
+                Prefabs.Hum(Scene.Obj("Hum", grupo.transform), ("pointA", Scene.Obj("A", grupo.transform).transform), ("pointB", Scene.Obj("B", grupo.transform).transform), quieto);
+                Prefabs.HumSpawner(prism, ("cantidadEnemigos", 2), ("center", new Vector3(0, 0, -15)), ("Enemigo", grupo));
+                Prefabs.HumSpawner(prism, ("energia", true), ("cantidadEnemigos", 1), ("center", new Vector3(15, 0, 0)));
+                orbe = Prefabs.OrbeEnergia(new Vector3(50, 0, 50));
             });
             Host.Run(0.1f);
             Ir(player, new Vector3(0, 0, 20), 1f);
@@ -75,19 +75,19 @@ namespace Game.Tests
             Hum puntos = null, esfera = null, cubo = null, lejos = null, huye = null, ataca = null;
             Host.Build(() =>
             {
-                player = Scene.AstralLevel(Sounds);
+                player = Prefabs.AstralLevel(Sounds);
                 var spawner = Lejano();
-                puntos = Scene.Hum("Puntos", new Vector3(30, 0, 0), ("pointA", Scene.Obj("A", position: new Vector3(25, 0, 0)).transform),
+                puntos = Prefabs.Hum("Puntos", new Vector3(30, 0, 0), ("pointA", Scene.Obj("A", position: new Vector3(25, 0, 0)).transform),
                     ("pointB", Scene.Obj("B", position: new Vector3(35, 0, 0)).transform), ("tiempoEntrePausasIdle", 0.5f), ("idleDuration", 0.3f));
-                esfera = Scene.Hum("Esfera", new Vector3(0, 0, -40), ("spawner", spawner));
-                cubo = Scene.Hum("Cubo", new Vector3(-30, 0, 0), ("spawner", spawner));
+                esfera = Prefabs.Hum("Esfera", new Vector3(0, 0, -40), ("spawner", spawner));
+                cubo = Prefabs.Hum("Cubo", new Vector3(-30, 0, 0), ("spawner", spawner));
                 var caja = Scene.Obj("Caja", tag: "Cubo", position: new Vector3(-34.5f, 0.5f, 0));
                 Scene.Add<BoxCollider>(caja);
                 Scene.Add<Rigidbody>(caja, ("mass", 0.5f));
                 Scene.Add<Animator>(caja);
-                lejos = Scene.Hum("Lejos", new Vector3(160, 0, 0), ("spawner", spawner));
-                huye = Scene.Hum("Huye", new Vector3(0, 0, 5), ("spawner", spawner), ("vulnerable", true), ("velocidadVulnerable", 6f));
-                ataca = Scene.Hum("Ataca", new Vector3(0, 0, 18), ("spawner", spawner));
+                lejos = Prefabs.Hum("Lejos", new Vector3(160, 0, 0), ("spawner", spawner));
+                huye = Prefabs.Hum("Huye", new Vector3(0, 0, 5), ("spawner", spawner), ("vulnerable", true), ("velocidadVulnerable", 6f));
+                ataca = Prefabs.Hum("Ataca", new Vector3(0, 0, 18), ("spawner", spawner));
                 ataca.transform.rotation = Quaternion.LookRotation(Vector3.back);
             });
             bool pauso = false;
@@ -124,13 +124,13 @@ namespace Game.Tests
             activar_Timeline timelineHum = null, memoria = null;
             Host.Build(() =>
             {
-                player = Scene.AstralLevel(Sounds);
+                player = Prefabs.AstralLevel(Sounds);
                 Scene.Add<SteamIntegration>(Scene.Obj("Steam"));
-                timelineHum = Scene.TimelineMemoria("Hum");
+                timelineHum = Prefabs.TimelineMemoria("Hum");
                 Scene.Set(Object.FindObjectOfType<LevelManager>(), ("timelineHum", timelineHum));
-                memoria = Scene.TimelineMemoria("MemoriaHum");
+                memoria = Prefabs.TimelineMemoria("MemoriaHum");
                 spawner = Lejano();
-                hum = Scene.Hum("Hum", new Vector3(0, 0, 5), ("spawner", spawner), ("vulnerable", true), ("nombreLevel", "Nivel2"));
+                hum = Prefabs.Hum("Hum", new Vector3(0, 0, 5), ("spawner", spawner), ("vulnerable", true), ("nombreLevel", "Nivel2"));
                 if (kind == "memoria") hum.memoria = memoria.gameObject;
                 else if (kind != "") Scene.Set(hum, (kind, true));
             });
@@ -156,9 +156,9 @@ namespace Game.Tests
             Hum hum = null;
             Host.Build(() =>
             {
-                player = Scene.AstralLevel(Sounds);
+                player = Prefabs.AstralLevel(Sounds);
                 Scene.Add<BoxCollider>(Scene.Obj("Trinchera", tag: "Trinchera"), ("isTrigger", true), ("size", new Vector3(4, 4, 4)));
-                hum = Scene.Hum("Hum", new Vector3(0, 0, 12), ("spawner", Lejano()), ("vulnerable", true), ("humFijo", true));
+                hum = Prefabs.Hum("Hum", new Vector3(0, 0, 12), ("spawner", Lejano()), ("vulnerable", true), ("humFijo", true));
             });
             Host.Run(1f);
             var atacar = player.GetComponent<Atacar>();
@@ -191,11 +191,11 @@ namespace Game.Tests
             HumPinches pinches = null;
             Host.Build(() =>
             {
-                player = Scene.AstralLevel(Sounds);
-                var hum = Scene.Hum("HumBomba", new Vector3(0, 0, 40), ("spawner", Lejano()), ("humFijo", true));
+                player = Prefabs.AstralLevel(Sounds);
+                var hum = Prefabs.Hum("HumBomba", new Vector3(0, 0, 40), ("spawner", Lejano()), ("humFijo", true));
                 bomba = Scene.Add<HumBomba>(hum.gameObject, ("beep", Scene.Add<AudioSource>(Scene.Obj("Beep", hum.transform))),
                     ("timer", Scene.Add<AudioSource>(Scene.Obj("Timer", hum.transform))));
-                pinches = Scene.Add<HumPinches>(Scene.Obj("Boss", position: new Vector3(-40, 0, 0)), ("prefabPinches", Scene.Prefab("Pinche")));
+                pinches = Scene.Add<HumPinches>(Scene.Obj("Boss", position: new Vector3(-40, 0, 0)), ("prefabPinches", Prefabs.Prefab("Pinche")));
             });
             Host.Run(0.2f);
             var beep = Scene.Get<AudioSource>(bomba, "beep");
@@ -233,8 +233,8 @@ namespace Game.Tests
             RegaloBomba regalo = null;
             Host.Build(() =>
             {
-                player = Scene.AstralLevel(Sounds);
-                regalo = Scene.Regalo(new Vector3(0, 0, 10));
+                player = Prefabs.AstralLevel(Sounds);
+                regalo = Prefabs.Regalo(new Vector3(0, 0, 10));
             });
             var mesh = regalo.GetComponent<MeshRenderer>();
             var radar = player.GetComponentInChildren<EsferaRadar>();
@@ -269,11 +269,11 @@ namespace Game.Tests
             Host.Build(() =>
             {
                 player = Scene.Level();
-                Scene.Kublins(new Vector3(50, 0, 0), 58);
-                timeline = Scene.TimelineMemoria("MemoriaKublin");
+                Prefabs.Kublins(new Vector3(50, 0, 0), 58);
+                timeline = Prefabs.TimelineMemoria("MemoriaKublin");
                 Scene.Set(Object.FindObjectOfType<LevelManager>(), ("timelineKublin", timeline));
-                conversacion = Scene.Get<GameObject>(Scene.KublinNPC(new Vector3(0, 0, 30)), "desactivarConversacion");
-                shushu = Scene.Shushu(new Vector3(-30, 0, 0)).gameObject;
+                conversacion = Scene.Get<GameObject>(Prefabs.KublinNPC(new Vector3(0, 0, 30)), "desactivarConversacion");
+                shushu = Prefabs.Shushu(new Vector3(-30, 0, 0)).gameObject;
             });
             Host.Run(1.05f);
             var primero = GameObject.Find("Kublin(Clone)");
@@ -309,8 +309,8 @@ namespace Game.Tests
             GameObject cerca = null, lejos = null;
             Host.Build(() =>
             {
-                Scene.AstralLevel(Sounds);
-                var escombros = Scene.Prefab("Escombros");
+                Prefabs.AstralLevel(Sounds);
+                var escombros = Prefabs.Prefab("Escombros");
                 Scene.Add<ParticleSystem>(escombros);
                 GameObject Roca(float z)
                 {

@@ -67,8 +67,8 @@ namespace Game.Tests
             {
                 var fx = Scene.Obj("Particulas", position: new Vector3(0, -50, 0));
                 Scene.Add<ParticleSystem>(fx);
-                ala = Scene.Item(new Vector3(0, 1, 3), fx, ("Alas", true));
-                simbolo = Scene.Item(new Vector3(0, 1, 6), fx, ("Simbolo", true));
+                ala = Prefabs.Item(new Vector3(0, 1, 3), fx, ("Alas", true));
+                simbolo = Prefabs.Item(new Vector3(0, 1, 6), fx, ("Simbolo", true));
             });
             Assert.Equal((1, 2), (p.cantidadAlasRecolectadas, p.Simbolo));
             Host.SetValue("Movement", new Vector2(0, 1));
@@ -141,7 +141,7 @@ namespace Game.Tests
         public void FirstPersonWalksAlongTheCameraWithGravityAndHeadBob()
         {
             FirstPersonCam p = null;
-            Host.Build(() => p = Scene.FirstPerson(new Vector3(0, 1, 0), 90));
+            Host.Build(() => p = Prefabs.FirstPerson(new Vector3(0, 1, 0), 90));
             var noise = Object.FindObjectOfType<CinemachineBasicMultiChannelPerlin>();
             Host.Run(0.6f);
             Assert.InRange(p.transform.position.y, -0.01f, 0.01f);

@@ -28,14 +28,6 @@ namespace Game.Tests
                 ("ScanDistance", 4f), ("minScanDistance", 4f), ("maxScanDistance", 4f));
         }
 
-        static Cubo Cube(float x, float z)
-        {
-            var g = Scene.Obj("Cubo", tag: "Cubo", position: new Vector3(x, 0.5f, z));
-            Scene.Obj("UI", g.transform);
-            Scene.Add<BoxCollider>(g); Scene.Add<SphereCollider>(g, ("radius", 0.4f)); Scene.Add<Rigidbody>(g); Scene.Add<Animator>(g);
-            return Scene.Add<Cubo>(g, ("groundLayer", (LayerMask)(1 << 9)));
-        }
-
         static GameObject Trigger(string name, Vector3 pos, float size = 2)
         {
             var g = Scene.Obj(name, position: pos);
@@ -55,7 +47,7 @@ namespace Game.Tests
         public void CubeIsTakenCarriedAndThrown()
         {
             ThirdPersonChar player = null; Cubo cubo = null;
-            Host.Build(() => { player = Astral("radar", "take"); cubo = Cube(0, 3); });
+            Host.Build(() => { player = Astral("radar", "take"); cubo = Prefabs.Cube(0, 3); });
             Host.Run(0.2f);
             Assert.False(cubo.UI.gameObject.activeSelf);
             Host.Run(0.2f);
@@ -84,12 +76,12 @@ namespace Game.Tests
             ThirdPersonChar player = null; Cubo cubo = null, suelto = null, enInterruptor = null;
             Host.Build(() =>
             {
-                player = Astral(); cubo = Cube(0, 3);
+                player = Astral(); cubo = Prefabs.Cube(0, 3);
                 var pared = Scene.Obj("Pared", position: new Vector3(0, 7, 6));
                 pared.layer = 9;
                 Scene.Add<BoxCollider>(pared, ("size", Vector3.one * 3));
                 Esfera(new Vector3(20, 0, 0), false);
-                suelto = Cube(20, 0); enInterruptor = Cube(21, 0);
+                suelto = Prefabs.Cube(20, 0); enInterruptor = Prefabs.Cube(21, 0);
             });
             enInterruptor.AnularDevolverPosicion();
             Host.Run(0.4f);

@@ -134,9 +134,9 @@ namespace Game.Tests
             var p = Level(pl =>
             {
                 tm = Scene.Add<TutoManager>(Scene.Obj("TutoManager"));
-                pista = Scene.Hint("Pista", new Vector3(0, 1, 20), AccionType.Accion);
-                escondite = Scene.Hint("Escondite", new Vector3(50, 1, 50), AccionType.Accion);
-                astral = Scene.Hint("Astral", new Vector3(-50, 1, 50), AccionType.Accion, soloAstral: true);
+                pista = Prefabs.Hint("Pista", new Vector3(0, 1, 20), AccionType.Accion);
+                escondite = Prefabs.Hint("Escondite", new Vector3(50, 1, 50), AccionType.Accion);
+                astral = Prefabs.Hint("Astral", new Vector3(-50, 1, 50), AccionType.Accion, soloAstral: true);
             });
             Transform teclado = pista.SpriteTutoTeclado.transform, joy = pista.SpriteTutoJoy.transform;
             Assert.Equal((Vector3.zero, Vector3.zero), (teclado.localScale, joy.localScale));
@@ -184,8 +184,8 @@ namespace Game.Tests
             Tutorial accion = null, correr = null;
             var p = Level(pl =>
             {
-                accion = Scene.TutorialHint("TutoAccion", new Vector3(0, 1, 20), "Accion");
-                correr = Scene.TutorialHint("TutoCorrer", new Vector3(20, 1, 0), "Correr");
+                accion = Prefabs.TutorialHint("TutoAccion", new Vector3(0, 1, 20), "Accion");
+                correr = Prefabs.TutorialHint("TutoCorrer", new Vector3(20, 1, 0), "Correr");
             });
             Animator teclado = accion.anim_teclado;
             p.transform.position = new Vector3(0, 0, 20);

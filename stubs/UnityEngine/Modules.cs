@@ -146,9 +146,10 @@ namespace UnityEngine.VFX
 {
     public class VisualEffect : Behaviour
     {
-        readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        public void Play() { }
-        public void Stop() { }
+        internal readonly Dictionary<string, float> values = new Dictionary<string, float>();
+        internal bool playing = true;
+        public void Play() => playing = true;
+        public void Stop() => playing = false;
         public void SetFloat(string n, float v) => values[n] = v;
     }
 }

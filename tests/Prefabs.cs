@@ -1,13 +1,16 @@
-// What a scene holds for the Hums and the other creatures: prefab assets, an astral level,
-// the Hum spawners of a prism, Hums and the memories their timelines play.
+// Prefabs that only the tests use, as a scene holds them: creatures and their spawners, tutorial hints,
+// pickups, the first-person player, a blue radar and a cube. Built from the example's Scene pieces.
+using Cinemachine;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.InputSystem;
 using UnityEngine.Playables;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.HighDefinition;
 using UnityEngine.VFX;
+using static Scene;
 
-public static partial class Scene
+public static class Prefabs
 {
     static GameObject prefabs;
 
@@ -114,5 +117,80 @@ public static partial class Scene
         Add<PlayableDirector>(m, ("playOnAwake", false), ("playableAsset", new PlayableAsset { duration = 10 }));
         Add<MemoriaID>(m, ("NombreMemoria", nombre));
         return Add<activar_Timeline>(m);
+    }
+
+    static GameObject HintBox(string name, Vector3 position)
+    {
+        var g = Obj(name, position: position);
+        Add<BoxCollider>(g, ("isTrigger", true), ("size", new Vector3(4, 4, 4)));
+        return g;
+    }
+
+    /// <summary>A hint for the scene's TutoManager: two prompt sprites (tagged Tutorial) dismissed by the action.</summary>
+    public static TutorialComponente Hint(string name, Vector3 position, AccionType accion, bool soloAstral = false)
+    {
+        var g = HintBox(name, position);
+        return Add<TutorialComponente>(g, ("SpriteTutoTeclado", Obj(name + "Teclado", g.transform, "Tutorial")),
+            ("SpriteTutoJoy", Obj(name + "Joy", g.transform, "Tutorial")), ("accionType", accion), ("soloAstral", soloAstral));
+    }
+
+    /// <summary>A hint that opens its keyboard or gamepad animator after a delay and goes once its button is used.</summary>
+    public static Tutorial TutorialHint(string name, Vector3 position, string boton, float delay = 1)
+    {
+        var g = HintBox(name, position);
+        return Add<Tutorial>(g, ("anim_teclado", Add<Animator>(Obj(name + "Teclado", g.transform))),
+            ("anim_joy", Add<Animator>(Obj(name + "Joy", g.transform))), ("boton", boton), ("tiempoParaQueAparezcaLaAnimacion", delay));
+    }
+
+    /// <summary>A pickup (set ("Alas", true) or ("Simbolo", true)) that is replaced by particulas one second after it is taken.</summary>
+    public static Items Item(Vector3 position, GameObject particulas, params (string field, object value)[] kind)
+    {
+        var g = Obj("Item", position: position);
+        Add<BoxCollider>(g).isTrigger = true;
+        Add<Animator>(g);
+        var item = Add<Items>(g, ("particulas", particulas), ("tiempoParaDestruir", 1f));
+        Set(item, kind);
+        return item;
+    }
+
+    /// <summary>The first-person player standing at position; its head camera (with noise) looks along yaw.</summary>
+    public static FirstPersonCam FirstPerson(Vector3 position, float yaw)
+    {
+        Ground();
+        Cameras();
+        var input = Obj("InputManager");
+        var actions = new PlayerControls().asset;
+        Add<PlayerInput>(input, ("actions", actions));
+        Add<InputManager>(input, ("actions", actions));
+
+        var p = Obj("Player", tag: "Player", position: position);
+        p.layer = PlayerLayer;
+        Add<CharacterController>(p, ("center", new Vector3(0, 1, 0)), ("height", 2f), ("radius", 0.5f));
+        var head = Obj("FP Camera", p.transform, position: new Vector3(0, 1.7f, 0));
+        head.transform.rotation = Quaternion.Euler(0, yaw, 0);
+        var vcam = Add<CinemachineVirtualCamera>(head, ("m_Priority", 20));
+        Add<CinemachineBasicMultiChannelPerlin>(Obj("Noise", head.transform));
+        return Add<FirstPersonCam>(p, ("targetCamara", Obj("Target", p.transform).transform),
+            ("groundCheck", Obj("GroundCheck", p.transform).transform), ("groundMask", (LayerMask)1), ("vcam", vcam));
+    }
+
+    /// <summary>A blue radar sphere: it sits at its smallest size until the player walks in, then opens and closes.</summary>
+    public static Radar BlueRadar(Vector3 position, params (string field, object value)[] fields)
+    {
+        var r = Obj("RadarAzul", tag: "EsferaAzul", position: position);
+        Add<SphereCollider>(r, ("isTrigger", true));
+        Add<MeshRenderer>(r);
+        var radar = Add<Radar>(r, ("azul", true), ("maxScanDistance", 20f), ("decal", Add<DecalProjector>(Obj("Decal", r.transform))));
+        Set(radar, fields);
+        return radar;
+    }
+
+    /// <summary>A cube the red radar can carry, with its prompt above it.</summary>
+    public static Cubo Cube(float x, float z)
+    {
+        var g = Obj("Cubo", tag: "Cubo", position: new Vector3(x, 0.5f, z));
+        Obj("UI", g.transform);
+        Add<BoxCollider>(g); Add<SphereCollider>(g, ("radius", 0.4f)); Add<Rigidbody>(g); Add<Animator>(g);
+        return Add<Cubo>(g, ("groundLayer", (LayerMask)(1 << 9)));
     }
 }
