@@ -72,8 +72,9 @@ namespace UnityEngine.InputSystem
         public string name { get; }
         public InputActionMap actionMap { get; internal set; }
         public IReadOnlyList<InputBinding> bindings => bindingList;
-        public void Enable() { }
-        public void Disable() { }
+        internal bool enabled;
+        public void Enable() => enabled = true;
+        public void Disable() => enabled = false;
         InputSystem.ActionState S => InputSystem.State(name);
         public bool triggered => S.pressFrame == Time.frameCount;
         public bool IsPressed() => S.pressed;

@@ -20,7 +20,8 @@ namespace UnityEngine
         public bool IsTriggerSet(string n) => parameters.TryGetValue(n, out var v) && v as string == "trigger";
         public void SetLayerWeight(int layer, float w) => weights[layer] = w;
         public float GetLayerWeight(int layer) => weights.TryGetValue(layer, out var w) ? w : layer == 0 ? 1 : 0;
-        public void Play(string state) { }
+        internal string state;
+        public void Play(string state) => this.state = state;
         /// <summary>Seconds the animation has been advanced by Update.</summary>
         public float playbackTime { get; private set; }
         public void Update(float deltaTime) => playbackTime += deltaTime * speed;

@@ -100,7 +100,8 @@ namespace UnityEngine
     {
         public static CursorLockMode lockState { get; set; }
         public static bool visible { get; set; } = true;
-        public static void SetCursor(Texture2D tex, Vector2 hotspot, CursorMode mode) { }
+        internal static Texture2D texture;
+        public static void SetCursor(Texture2D tex, Vector2 hotspot, CursorMode mode) => texture = tex;
         internal static void Reset() { lockState = CursorLockMode.None; visible = true; }
     }
 
