@@ -473,7 +473,11 @@ public class Hum : MonoBehaviour
         }
 
         if (Time.time - lastPauseTime > tiempoEntrePausasIdle)
-        { idleCoroutine = DoIdlePause(); StartCoroutine(idleCoroutine); return; }
+        {
+            idleCoroutine = DoIdlePause();
+            StartCoroutine(idleCoroutine);
+            return;
+        }
 
         if (pointA == null && pointB == null)
         {
