@@ -68,6 +68,7 @@ public class InputManager : MonoBehaviour
 
     private void OnEnable()
     {
+        if (instance != this) return;
         playerControls.Enable();
 
 

@@ -146,6 +146,7 @@ namespace Game.Tests
         void Level()
         {
             Add<Transform>("Player").tag = "Player";
+            Add<PlayerInput>("InputManager").gameObject.AddComponent<InputManager>(); // the level's own, gone after the menu's
             Add<DialogueManager>("DialogoNormal").tag = "DialogoNormal";
             timeline = Add<activar_Timeline>("Timeline");
             timeline.gameObject.AddComponent<PlayableDirector>();
@@ -196,6 +197,8 @@ namespace Game.Tests
             load.onClick.Invoke();
             Host.Frame();
             Assert.Equal("Nivel 1", SceneManager.GetActiveScene().name);
+            Host.Frame();
+            Assert.Equal(Vector2.zero, Assert.Single(Object.FindObjectsOfType<InputManager>()).GetPlayerMovement());
             Assert.Empty(Host.Errors);
 
             Host.Reset();
