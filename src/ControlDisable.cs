@@ -129,7 +129,8 @@ public class ControlDisable : MonoBehaviour
             //Cerrar el detector/radar
             if (Player.enAstral)
             {
-                StartCoroutine(Player.rad_rojo.salirModoAstral(x));
+                if (Player.rad_rojo != null)
+                    StartCoroutine(Player.rad_rojo.salirModoAstral(x));
                 if(Player.rad_azul != null)
                 {
                     // In astral mode the blue radar's scan shrinks at once to its minimum

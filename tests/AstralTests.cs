@@ -118,12 +118,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BoostOutsideAstralRechargesAfterItsCooldown()
+        public void BoostOutsideAstralRechargesAfterItsCooldownAndControlOffEndsIt()
         {
             Animator parent = null;
             GameObject t = null;
+            Radar blue = null;
             Level(() =>
             {
+                blue = Prefabs.BlueRadar(new Vector3(0, 0, 60));
                 parent = Scene.Add<Animator>(Scene.Obj("Boost"));
                 t = Zone("Trigger", Vector3.zero, parent: parent.transform);
                 Scene.Add<Boost>(t, ("boostVFX", Scene.Add<VisualEffect>(t)), ("boostCargadoVFX", Scene.Add<VisualEffect>(parent.gameObject)),
@@ -137,6 +139,11 @@ namespace Game.Tests
             Assert.True(!col.enabled && parent.GetBool("On"));
             Host.Run(1f);
             Assert.True(col.enabled && !parent.GetBool("On") && t.GetComponent<AudioSource>().isPlaying);
+
+            Go(0, 60); // boosted into a blue radar: control goes off, the blue scan shrinks
+            Assert.True(player.enAstral && player.rad_rojo == null && player.boosteado);
+            player.GetComponent<ControlDisable>().DesactivarControl();
+            Assert.True(!player.boosteado && !player.UIPantalla.activeSelf && blue.ScanDistance == blue.minScanDistance);
             Assert.Empty(Host.Errors);
         }
 
