@@ -58,7 +58,7 @@ public class ActivarPuzzle : MonoBehaviour
         }
         if (other.gameObject.CompareTag("Esfera"))
         {
-             if (other.GetComponent<Radar>().azul)
+             if (other.GetComponent<Radar>() != null && other.GetComponent<Radar>().azul)
              {
                  anim.SetBool("moswigSpotApagado", true);
              }
@@ -114,7 +114,7 @@ public class ActivarPuzzle : MonoBehaviour
 
         if (other.gameObject.CompareTag("Esfera"))
         {
-            if (other.GetComponent<Radar>().azul)
+            if (other.GetComponent<Radar>() != null && other.GetComponent<Radar>().azul)
             {
                 anim.SetBool("moswigSpotApagado", false);
             }

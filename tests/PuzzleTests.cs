@@ -12,11 +12,10 @@ namespace Game.Tests
     {
         public PuzzleTests() { Host.Reset(); }
 
-        // An astral level: the player stands in a prism that opens the red radar. The radar is left untagged here:
-        // ActivarPuzzle and Activar_Mecanismo read anything tagged Esfera as a scanning Radar sphere.
+        // An astral level: the player stands in a prism that opens the red radar (tagged Esfera, as in the game).
         static ThirdPersonChar Astral(params string[] sounds)
         {
-            var p = Scene.Level(sounds); Scene.RedRadar(p, 30, ("Poder", false)).tag = "Untagged"; Scene.Prism(Vector3.zero); return p;
+            var p = Scene.Level(sounds); Scene.RedRadar(p, 30, ("Poder", false)); Scene.Prism(Vector3.zero); return p;
         }
 
         // A blue or red sphere of fixed size (Radar).
@@ -157,8 +156,8 @@ namespace Game.Tests
             Host.Build(() =>
             {
                 player = Astral();
-                plat = Mechanism(new Vector3(0, 0, 4), true); mec = Mechanism(new Vector3(10, 0, 10), false);
-                azul = Esfera(new Vector3(40, 0, 40), true);
+                plat = Mechanism(new Vector3(0, 0, 4), true); mec = Mechanism(new Vector3(50, 0, 50), false);
+                azul = Esfera(new Vector3(90, 0, 90), true);
             });
             Host.Run(0.1f);
             Assert.False(mec.activo || plat.activo);
