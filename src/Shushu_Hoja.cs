@@ -60,6 +60,7 @@ public class Shushu_Hoja : MonoBehaviour
                 
                 levelManager.timelineShushus.GetComponentInChildren<activar_Timeline>().timeline.Play();
                 levelManager.timelineShushus.GetComponentInChildren<MemoriaID>().RegistrarID();
+                Destroy(this);
             }
             else
             {

@@ -262,6 +262,8 @@ namespace Game.Tests
             Assert.Equal(PlayState.Playing, tl.timeline.state);
             Assert.Equal(1, Pref("MemoriaShushus"));
             Assert.Equal(6, Pref("MemoriasGlobal"));
+            GoTo(shushus[1].transform.position); GoTo(Lejos);
+            Assert.Equal(6, Pref("MemoriasGlobal"));
             Assert.Empty(Host.Errors);
         }
 
