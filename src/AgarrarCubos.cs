@@ -215,9 +215,9 @@ public class AgarrarCubos : MonoBehaviour
         while (elapsedTime < duration)
         {
             // Comprobar si el componente visualEffect sigue activo
-            if (cuboActual == null || visualEffect == null)
+            if (cuboActual == null || visualEffect == null || cuboActual.GetComponent<VisualEffect>() != visualEffect)
             {
-                yield break; // Salir de la coroutina si el componente ha sido destruido
+                yield break; // Salir de la coroutina si el componente ha sido destruido o el cubo ya no es el actual
             }
             if (cuboActual.GetComponent<VisualEffect>() != null)
             {
@@ -229,9 +229,9 @@ public class AgarrarCubos : MonoBehaviour
             yield return null;
         }
         // Comprobar una última vez antes de finalizar
-        if (cuboActual == null || visualEffect == null)
+        if (cuboActual == null || visualEffect == null || cuboActual.GetComponent<VisualEffect>() != visualEffect)
         {
-            yield break; // Salir de la coroutina si el componente ha sido destruido
+            yield break; // Salir de la coroutina si el componente ha sido destruido o el cubo ya no es el actual
         }
         cuboActual.GetComponent<VisualEffect>().SetFloat("Cantidad", endWeight);
     }
@@ -292,6 +292,7 @@ public class AgarrarCubos : MonoBehaviour
         {
             cuboActual.transform.SetParent(null);
             cuboActual.GetComponent<BoxCollider>().isTrigger = false;
+            cuboActual.GetComponent<SphereCollider>().enabled = true;
             cuboActual.GetComponent<Rigidbody>().useGravity = true;
             cubosEnRango.Remove(cuboActual); // Remover el cubo de la lista
             if (cuboActual.GetComponent<VisualEffect>() != null)
@@ -323,7 +324,8 @@ public class AgarrarCubos : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.CompareTag("Cubo"))
+        // The cube in the player's hands stays listed and current until it is thrown or dropped.
+        if (other.CompareTag("Cubo") && (cuboActual != other.gameObject || player.cuboActual == null))
         {
             cubosEnRango.Remove(other.gameObject);
 
@@ -334,6 +336,7 @@ public class AgarrarCubos : MonoBehaviour
                     StopCoroutine(activarUI);
                 }
                 cuboActual.GetComponent<Cubo>().OcultarSpriteConEfecto(cuboActual.GetComponent<Cubo>().UI.gameObject);
+                cuboActual = null;
             }
         }
     }
@@ -341,10 +344,10 @@ public class AgarrarCubos : MonoBehaviour
     private IEnumerator ActivarUI()
     {
         // After 0.3 s the prompt is placed heightAboveObject above whichever cube is current at
-        // that moment and then shown; if no cube is current, nothing is shown.
+        // that moment and then shown; if no cube is current or one is held, nothing is shown.
         yield return new WaitForSeconds(0.3f);
 
-        if (cuboActual != null)
+        if (cuboActual != null && player.cuboActual == null)
         {
             Vector3 posicionobj = cuboActual.transform.position;
             posicionobj.y += cuboActual.GetComponent<Cubo>().heightAboveObject;

@@ -93,12 +93,31 @@ namespace Game.Tests
             Assert.False(player.enAstral || player.tieneCubo);
             Host.Run(2f);
             Near(new Vector3(0, 0.5f, 6), cubo.transform.position);
+            Assert.True(cubo.GetComponent<SphereCollider>().enabled);
 
             suelto.transform.position += Vector3.forward * 10;
             enInterruptor.transform.position += Vector3.forward * 10;
             Host.Run(0.1f);
             Near(new Vector3(20, 0.5f, 0), suelto.transform.position);
             Near(new Vector3(21, 0.5f, 10), enInterruptor.transform.position);
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void CubeLeavingTheRadarIsNotTakenAHeldOneStaysHeld()
+        {
+            ThirdPersonChar player = null; Cubo fuera = null, cubo = null;
+            Host.Build(() => { player = Astral(); fuera = Prefabs.Cube(0, 3); cubo = Prefabs.Cube(3, 0); });
+            Host.Run(0.4f);
+            fuera.transform.position = new Vector3(0, 0.5f, 40);
+            Host.Run(0.1f);
+            Accion();
+            Assert.Same(player.transform, cubo.transform.parent);
+            Assert.Null(fuera.transform.parent);
+            Object.FindObjectOfType<EsferaRadar>().ScanDistance = 10; // the closing radar leaves the held cube outside
+            Host.Run(0.1f);
+            Accion(0.5f);
+            Assert.True(cubo.transform.parent == null && cubo.GetComponent<Rigidbody>().useGravity && !player.tieneCubo);
             Assert.Empty(Host.Errors);
         }
 
