@@ -108,6 +108,10 @@ public class Interactuable : MonoBehaviour
         if (DebeDestruirse)
         {
             yield return new WaitForSeconds(tiempoParaDestruirse);
+            if (ultimoTorii != null)
+            {
+                player.ultimoTorii = ultimoTorii; // Destroy corta esta corrutina antes de la espera de abajo
+            }
             Destroy(gameObject);
         }
 

@@ -204,14 +204,14 @@ namespace Game.Tests
         [Fact]
         public void InteractuableSwapsObjectsThenSetsToriiOrIsDestroyed()
         {
-            ThirdPersonChar player = null; Interactuable boton = null, puerta = null; GameObject off = null, on = null; Transform torii = null;
+            ThirdPersonChar player = null; Interactuable boton = null, puerta = null; GameObject off = null, on = null; Transform torii = null, torii2 = null;
             Host.Build(() =>
             {
                 player = Scene.Level();
-                torii = Scene.Obj("Torii2").transform;
+                torii = Scene.Obj("Torii2").transform; torii2 = Scene.Obj("Torii3").transform;
                 off = Scene.Obj("Reja"); on = Scene.Obj("Puente"); on.SetActive(false);
                 boton = Interactuable(false, torii, off, on);
-                puerta = Interactuable(true, null, Scene.Obj("Pared"), Scene.Obj("Camino"));
+                puerta = Interactuable(true, torii2, Scene.Obj("Pared"), Scene.Obj("Camino"));
             });
             Host.Run(0.1f);
             Assert.True(Anim(puerta).GetBool("abrir"));
@@ -225,7 +225,7 @@ namespace Game.Tests
             Assert.True(on.activeSelf);
             Host.Run(1.2f);
             Assert.True(puerta == null);
-            Assert.NotSame(torii, player.ultimoTorii);
+            Assert.Same(torii2, player.ultimoTorii);
             Host.Run(2f);
             Assert.Same(torii, player.ultimoTorii);
             Assert.Empty(Host.Errors);
