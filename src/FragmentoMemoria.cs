@@ -22,8 +22,8 @@ public class FragmentoMemoria : MonoBehaviour
     {
         if (string.IsNullOrEmpty(fragmentoID))
         {
-            fragmentoID = PlayerPrefs.GetString("ID", System.Guid.NewGuid().ToString());
-            PlayerPrefs.SetString("ID", fragmentoID);
+            fragmentoID = PlayerPrefs.GetString("ID" + transform.position, System.Guid.NewGuid().ToString());
+            PlayerPrefs.SetString("ID" + transform.position, fragmentoID);
         }
     }
 

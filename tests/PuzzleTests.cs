@@ -279,11 +279,11 @@ namespace Game.Tests
             string file = System.IO.Path.GetTempFileName();
             Host.Reset(file);
             PlayerPrefs.SetInt("CantidadFragmentosTotal", 68);
-            ThirdPersonChar player = null; FragmentoMemoria f1 = null, f2 = null; Radar radar = null;
+            ThirdPersonChar player = null; FragmentoMemoria f1 = null, f2 = null, f3 = null; Radar radar = null;
             void Load() => Host.Build(() =>
             {
                 player = Scene.Level("anillo"); Scene.Add<SteamIntegration>(Scene.Obj("Steam")); radar = Esfera(new Vector3(40, 0, 0), false);
-                f1 = Scene.Fragment(new Vector3(0, 1, 3), "F1"); f2 = Scene.Fragment(new Vector3(0, 1, 12), "F2");
+                f1 = Scene.Fragment(new Vector3(0, 1, 3), null); f2 = Scene.Fragment(new Vector3(0, 1, 12), "F2"); f3 = Scene.Fragment(new Vector3(20, 1, 3), null);
             });
             Load();
             Host.Frame();
@@ -303,7 +303,7 @@ namespace Game.Tests
             Load();
             Host.Frame();
             System.IO.File.Delete(file);
-            Assert.True(f1 == null);
+            Assert.True(f1 == null && f3 != null); // fragments without an id keep their own
             radar.transform.position = f2.transform.position;
             Host.Run(0.1f);
             Assert.Equal(Color.white * 10, Brillo(f2));
