@@ -16,6 +16,7 @@ public class Items : MonoBehaviour
 
     public bool Simbolo;
     public bool Alas;
+    bool recogido;
 
     void start()
     {
@@ -27,8 +28,9 @@ public class Items : MonoBehaviour
         if (other.gameObject.CompareTag("Player"))
         {
             ThirdPersonChar player = other.GetComponent<ThirdPersonChar>();
-            if (!player.enAstral)
+            if (!player.enAstral && !recogido)
             {
+                recogido = true;
                 if (Alas)
                 {
                     player.cargasEsferas = player.cargasEsferas + sumaCargasEsfera;

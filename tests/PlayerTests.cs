@@ -75,6 +75,9 @@ namespace Game.Tests
             Host.Run(0.6f);
             Assert.Equal((2, 3, 4f), (p.cantidadAlasRecolectadas, p.Simbolo, p.cargasEsferas));
             Assert.True(ala != null && simbolo != null);
+            p.transform.position = Vector3.zero;
+            Host.Run(0.3f); // back through the wing before it goes
+            Assert.Equal((2, 3, 4f), (p.cantidadAlasRecolectadas, p.Simbolo, p.cargasEsferas));
             float z = p.transform.position.z;
             Host.Press("Correr");
             Host.Run(0.5f);
