@@ -54,7 +54,7 @@ public class FirstPersonCam : MonoBehaviour
     {
         isGrounded = Physics.CheckSphere(groundCheck.position, groundDistance, groundMask);
 
-        targetCamara.transform.rotation = Quaternion.Euler(new Vector3(cameraTransform.rotation.x, cameraTransform.rotation.y, cameraTransform.rotation.z) * Time.deltaTime);
+        targetCamara.transform.rotation = cameraTransform.rotation;
 
         groundedPlayer = control.isGrounded;
 

@@ -155,6 +155,7 @@ namespace Game.Tests
             Assert.InRange(p.transform.position.z, -12.1f, -11.9f); // right is -z
             Assert.InRange(p.transform.position.y, -0.01f, 0.01f);
             Assert.Equal(1, noise.m_AmplitudeGain);
+            Assert.Equal(Camera.main.transform.rotation, p.transform.Find("Target").rotation);
             Assert.Empty(Host.Errors);
         }
 
