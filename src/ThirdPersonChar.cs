@@ -592,7 +592,7 @@ public class ThirdPersonChar : MonoBehaviour
                 corriendo = true;
                 anim.SetBool("sprinting", true);
                 CameraController.SetBool("sprintCam", true);
-                if (HitRay.collider.tag == "Terrain" && control.isGrounded)
+                if (HitRay.collider != null && HitRay.collider.tag == "Terrain" && control.isGrounded)
                 {
                     if (polvoCorriendo != null)
                         polvoCorriendo.Play();
@@ -993,7 +993,7 @@ public class ThirdPersonChar : MonoBehaviour
             velocidadCorriendo = dodgeVel; // Esto es otra vel para el dodge. Restarle a la velCorriendo para que llegue
             anim.SetBool("dodge", true);
             dodgeEffect.SetActive(true);
-            if (polvoDerrapando != null && HitRay.collider.tag == "Terrain" && isGrounded)
+            if (polvoDerrapando != null && HitRay.collider != null && HitRay.collider.tag == "Terrain" && isGrounded)
             {
                 polvoDerrapando.Play();
                 if(!derrapandoSFX.isPlaying)
