@@ -17,7 +17,8 @@ public class Esconderse : MonoBehaviour
     {
         if (other.CompareTag("Trinchera"))
         {
-            velocidadAux = player.velocidadAstral;
+            if (!player.escondido)
+                velocidadAux = player.velocidadAstral;
             player.velocidadAstral = 5;
             if (player.rad_rojo != null)
             {
