@@ -77,6 +77,7 @@ public class EsferaRadar : MonoBehaviour
     public List<GameObject> uvas;
     private int contadorHums;
     private bool mostroUI;
+    private Coroutine objetosRojos;
 
     private void Awake()
     {
@@ -366,7 +367,8 @@ public class EsferaRadar : MonoBehaviour
                 if (objReal != null)
                     objReal.SetActive(false);
             }
-            StopCoroutine(levelManager.ActivarObjetosRojos());
+            if (objetosRojos != null)
+                StopCoroutine(objetosRojos);
         }
     }
 
@@ -385,7 +387,7 @@ public class EsferaRadar : MonoBehaviour
                 if (objReal != null)
                     objReal.SetActive(true);
             }
-            StartCoroutine(levelManager.ActivarObjetosRojos());
+            objetosRojos = StartCoroutine(levelManager.ActivarObjetosRojos());
         }
     }
     
