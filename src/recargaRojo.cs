@@ -94,7 +94,7 @@ public class recargaRojo : MonoBehaviour
 
     void Update()
     {
-        if (inhabilitado || puzzleResuelto)
+        if (puzzleResuelto)
         {
             return;
         }
