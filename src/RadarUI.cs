@@ -89,6 +89,7 @@ public class RadarUI : MonoBehaviour
     public void AbrirUI()
     {
         fill.enabled = true;
+        controlCerrarUI = false;
         if(this.GetComponent<RectTransform>() != null)
         {
             LeanTween.scale(this.GetComponent<RectTransform>(), new Vector3(1, 1,1), 0.3f);
