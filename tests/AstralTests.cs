@@ -39,10 +39,12 @@ namespace Game.Tests
         public void PrismOpensAstralUntilTheRadarClosesThenToriiTakesThePlayerBack()
         {
             GameObject astral = null, real = null;
+            Animator rojo = null;
             Level(() =>
             {
                 Scene.Prism(Vector3.zero, ("ultimoTorii", Scene.Obj("Torii", position: new Vector3(0, 1, -20)).transform));
                 (astral, real) = (Scene.Obj("Puente", tag: "Astral"), Scene.Obj("Muro", tag: "Real"));
+                rojo = Scene.Add<Animator>(Zone("Rojo", new Vector3(2, 0, -2), "Rojo", 1));
             });
             Host.Run(0.04f);
             Assert.True(player.enAstral && player.rad_rojo == red && red.sphere01.enabled && red.decal.enabled && Playing("radar"));
@@ -61,6 +63,16 @@ namespace Game.Tests
             // control comes back, the player walks into the prism again and the sphere opens in full
             for (int i = 0; i < 300 && !player.enAstral; i++) Host.Frame();
             Assert.True(red.ScanDistance == red.maxScanDistance);
+            Host.Run(3f); // the red object scanned again stays scanned while in astral
+            Assert.True(player.enAstral && rojo.GetBool("escaneado"));
+            // a prism left disabled (a red Hum caught) comes back once the player has no prism state
+            var prisma = Object.FindObjectOfType<recargaRojo>();
+            (prisma.inhabilitado, player.prisma) = (true, true);
+            Host.Frame();
+            Assert.True(prisma.inhabilitado);
+            player.prisma = false;
+            Host.Frame();
+            Assert.False(prisma.inhabilitado);
             Assert.Empty(Host.Errors);
         }
 
@@ -282,7 +294,7 @@ namespace Game.Tests
         [Fact]
         public void TrenchHidesTheAstralPlayerUntilLeft()
         {
-            Level(() => { Scene.Prism(Vector3.zero); Zone("Trinchera", new Vector3(0, 0, 10), "Trinchera", 4); });
+            Level(() => { Scene.Prism(Vector3.zero); Zone("Trinchera", new Vector3(0, 0, 10), "Trinchera", 4); Zone("Trinchera2", new Vector3(0, 0, 13), "Trinchera", 4); });
             var vol = Scene.Get<UnityEngine.Rendering.Volume>(player.GetComponent<Esconderse>(), "volEscondido");
             Host.Run(0.04f);
             Go(0, 10);
@@ -291,6 +303,7 @@ namespace Game.Tests
             Assert.InRange(vol.weight, 0.1f, 0.9f);
             Host.Run(0.4f);
             Assert.Equal(1, vol.weight);
+            Go(0, 12); // into a second trench beside the first
 
             Go(0, 30);
             Assert.True(!player.escondido && player.puedeCorrer && player.velocidadAstral == 15 && red.velocidadCierre == red.velocidadCierreAux && !player.anim.GetBool("crouch"));
@@ -346,6 +359,10 @@ namespace Game.Tests
             Assert.True(ui.slider.maxValue == 30 && ui.slider.value == 30);
             ui.SetScanDistance(12);
             Assert.Equal(12, ui.slider.value);
+            ui.CerrarUI();
+            ui.AbrirUI();
+            ui.CerrarUI(); // closes again after being reopened
+            Assert.False(ui.fill.enabled);
 
             Go(0, 20); // a mud zone empties the stamina
             Assert.Equal(naranja, ui.fill.color);
