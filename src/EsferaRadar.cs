@@ -334,6 +334,7 @@ public class EsferaRadar : MonoBehaviour
         }
 
         velocidadCierre = velocidadCierreExit;
+        CancelInvoke("cerrarRadar");
         
         LiberarRadar();
         Invoke("DevolverAstral",0.3f);
