@@ -20,7 +20,7 @@ public class Energia : MonoBehaviour
         Player=FindObjectOfType<ThirdPersonChar>();
         audioManager = FindObjectOfType<AudioManager>();
 
-        posicionInicial = transform.position;
+        posicionInicial = transform.parent.parent.position;
     }
 
   
