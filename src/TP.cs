@@ -84,7 +84,7 @@ public class TP : MonoBehaviour
         }
         else
         {
-               if(Player.ultimoMoswigSpot.x != 0 && Player.ultimoMoswigSpot.y != 0 && Player.ultimoMoswigSpot.z != 0)
+               if(Player.ultimoMoswigSpot.x != 0 || Player.ultimoMoswigSpot.y != 0 || Player.ultimoMoswigSpot.z != 0)
                 {
                     Player.transform.position = new Vector3(Player.ultimoMoswigSpot.x, Player.ultimoMoswigSpot.y + 10, Player.ultimoMoswigSpot.z);
                 }
