@@ -87,6 +87,7 @@ public class disminuir_Velocidad : MonoBehaviour
             Player.puedeCorrer = true;            
             Player.puedeDescansar = true;
             Player.staminaActual = staminaAux;
+            CancelInvoke("speed_back");
             speed_back();
 
             
