@@ -1,8 +1,8 @@
 /*
  * Tracks the memory side quest in the PlayerPrefs key "TheCollector" from trigger contact with the
- * player. Entering writes stage 2 once 7 or more desert memories are counted, then stage 1 if the
- * first dialogue was used. While the player stays inside, Update writes stage 3 each frame when
- * the "Collector" pref equals 1.
+ * player. Entering raises a stage below 2 to 2 once 7 or more desert memories are counted, then
+ * stage 1 if the first dialogue was used. While the player stays inside, Update raises a stage
+ * below 3 to 3 each frame when the "Collector" pref equals 1.
  */
 using UnityEngine;
 
@@ -26,7 +26,7 @@ public class Collector : MonoBehaviour
 
     void SeguimientoQuest() {
         
-        if (entro && (PlayerPrefs.GetInt("Collector" ) == 1)) {
+        if (entro && (PlayerPrefs.GetInt("Collector" ) == 1) && PlayerPrefs.GetInt("TheCollector") < 3) {
             PlayerPrefs.SetInt("TheCollector",3);
         }
     }
@@ -44,7 +44,7 @@ public class Collector : MonoBehaviour
             entro = true;
 
             
-            if (PlayerPrefs.GetInt("CantidadMemoriasRecolectadasDesierto") >= 7)
+            if (PlayerPrefs.GetInt("CantidadMemoriasRecolectadasDesierto") >= 7 && PlayerPrefs.GetInt("TheCollector") < 2)
                 PlayerPrefs.SetInt("TheCollector", 2);
 
             // Needs a DialogueTrigger under dialogos[0]; only a stage below 1 is raised here, so a

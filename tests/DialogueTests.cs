@@ -211,6 +211,10 @@ namespace Game.Tests
             PlayerPrefs.SetInt("Collector", 1);
             Host.Frame();
             Assert.Equal(3, Pref("TheCollector"));
+            GoTo(Lejos);
+            PlayerPrefs.SetInt("CantidadMemoriasRecolectadasDesierto", 7); PlayerPrefs.SetInt("TheCollector", 4);
+            GoTo(coleccionista.transform.position);
+            Assert.Equal(4, Pref("TheCollector"));
 
             GoTo(kou0.transform.position);
             Assert.True(kou0.puedeUsarEstaConversacion && !kou1.puedeUsarEstaConversacion);
