@@ -408,8 +408,8 @@ public class DialogueTrigger : MonoBehaviour {
                 icono_dialogo.SetBool("signal", false);
             }
             
-            player.puedeDescansar = true;
-            if (!player.enAstral)
+            if (!FirstPerson) player.puedeDescansar = true;
+            if (FirstPerson || !player.enAstral || (dm.mochila && dm.dmEnUso && !activarCuandoSaleDelTrigger)) //en prisma solo sigue para terminar el diálogo de la mochila
             {
                 if (activarCuandoSaleDelTrigger == false)
                 {
@@ -426,14 +426,14 @@ public class DialogueTrigger : MonoBehaviour {
                     }
                     else
                     {
-                        if (!player.mochi.mochi && !player.enAstral //terminó la conversación y se fue
+                        if (!FirstPerson && !player.mochi.mochi && !player.enAstral //terminó la conversación y se fue
                             && !reproducirAutomaticamente) //o no se reproduce automáticamente
                         {
                             entro = false;
                             dm.siguienteOracion = false;
                             StartCoroutine("pararDialogoMoswig");
                         }
-                        else if (player.enAstral) //cuando está en prisma y se va
+                        else if (!FirstPerson && player.enAstral) //cuando está en prisma y se va
                         {
                             entro = false;
                             dm.siguienteOracion = false;

@@ -305,6 +305,24 @@ namespace Game.Tests
             Assert.Empty(Host.Errors);
         }
 
+        [Fact]
+        public void LeavingAFirstPersonNpcEndsItsDialogueWithoutAThirdPersonPlayer()
+        {
+            FirstPersonCam p = null;
+            DialogueTrigger npc = null;
+            Host.Build(() =>
+            {
+                p = Prefabs.FirstPerson(Vector3.zero, 0);
+                Scene.Add<cambioDeEscena>(Scene.Obj("LevelLoader"));
+                Scene.Set(npc = Scene.Npc(At(0, 10), "Voz", "Hola."), ("FirstPerson", true));
+            });
+            p.transform.position = npc.transform.position; Host.Run(0.1f);
+            Assert.True(npc.GetComponent<Animator>().GetBool("signal"));
+            p.transform.position = Lejos; Host.Run(0.1f);
+            Assert.False(npc.GetComponent<Animator>().GetBool("signal"));
+            Assert.Empty(Host.Errors);
+        }
+
         static bool Logro(string nombre) { Steamworks.SteamUserStats.GetAchievement(nombre, out bool si); return si; }
 
         [Fact]
