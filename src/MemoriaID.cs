@@ -1,7 +1,8 @@
 /*
  * Marks a memory collectible as found in PlayerPrefs and counts it in MemoriasGlobal. Start hides
  * the object if its key is already 1. The player touching its trigger, or a call to RegistrarID,
- * stores the key and adds one to the global count, and RegistrarID then checks Steam achievements.
+ * stores the key and, if it was not stored yet, adds one to the global count; both then check
+ * the all-memories achievement, and RegistrarID the other Steam achievements too.
  */
 using UnityEngine;
 
@@ -28,24 +29,30 @@ public class MemoriaID : MonoBehaviour
     {
         if (other.gameObject.CompareTag("Player"))
         {
+            bool yaRegistrada = PlayerPrefs.GetInt(NombreMemoria) == 1;
             other.GetComponent<ThirdPersonChar>();
             valorMemoria = 1;
             PlayerPrefs.SetInt(NombreMemoria, valorMemoria);
-            PlayerPrefs.SetInt("MemoriasGlobal", PlayerPrefs.GetInt("MemoriasGlobal") + 1);
+            if (!yaRegistrada)
+                PlayerPrefs.SetInt("MemoriasGlobal", PlayerPrefs.GetInt("MemoriasGlobal") + 1);
+            if (SteamIntegration.Instance != null && PlayerPrefs.GetInt("MemoriasGlobal") >= 19)
+                SteamIntegration.Instance.UnlockAchievement("ALL_MEMORIES");
         }
     }
 
     public void RegistrarID()
     {
+        bool yaRegistrada = PlayerPrefs.GetInt(NombreMemoria) == 1;
         valorMemoria = 1;
         PlayerPrefs.SetInt(NombreMemoria, valorMemoria);
-        PlayerPrefs.SetInt("MemoriasGlobal", PlayerPrefs.GetInt("MemoriasGlobal") + 1);
+        if (!yaRegistrada)
+            PlayerPrefs.SetInt("MemoriasGlobal", PlayerPrefs.GetInt("MemoriasGlobal") + 1);
         
         if (SteamIntegration.Instance != null)
         {
-            // Exact match: the achievement fires only on the call that brings the count to exactly
-            // 19.
-            if (PlayerPrefs.GetInt("MemoriasGlobal") == 19)
+            // Any count of 19 or more fires it, so a count that went past 19 elsewhere still
+            // unlocks it.
+            if (PlayerPrefs.GetInt("MemoriasGlobal") >= 19)
             {
                 SteamIntegration.Instance.UnlockAchievement("ALL_MEMORIES");
             }

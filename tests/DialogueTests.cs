@@ -344,14 +344,16 @@ namespace Game.Tests
             Assert.Equal(1, Pref("Memoria2"));
             Assert.Equal(19, Pref("MemoriasGlobal"));
             Assert.All(new[] { "ALL_MEMORIES", "COLLECTOR", "KOU", "FIRST_MEMORY" }, a => Assert.True(Logro(a), a));
+            GoTo(Lejos); GoTo(At(20, 10));
+            Assert.Equal(19, Pref("MemoriasGlobal"));
 
             Steamworks.SteamUserStats.ClearAchievement("ALL_MEMORIES");
             memoria.RegistrarID();
-            Assert.False(Logro("ALL_MEMORIES"));
+            Assert.True(Logro("ALL_MEMORIES"));
             Object.DestroyImmediate(steam);
             Steamworks.SteamUserStats.ClearAchievement("KOU");
             memoria.RegistrarID();
-            Assert.Equal(21, Pref("MemoriasGlobal"));
+            Assert.Equal(19, Pref("MemoriasGlobal"));
             Assert.False(Logro("KOU"));
             Assert.Contains("Warning: NO ESTÁ LA INTEGRACIÓN DE STEAM", Host.Log);
             Assert.Empty(Host.Errors);
