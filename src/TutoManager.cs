@@ -11,6 +11,7 @@ public class TutoManager : MonoBehaviour
     public bool activo = false;
     public TutorialComponente tutorial;
     GameObject[] spritesEnlaEscena;
+    bool abiertoConJoy; // whether AbrirTutorial scaled up the gamepad sprite
 
     void Awake()
     {
@@ -42,9 +43,10 @@ public class TutoManager : MonoBehaviour
     {
         if (tutorial != null)
         {
-            // The sprite is chosen when the hint opens. If the device changes before it closes,
-            // CerrarTutorial scales the other sprite.
-            if (!InputManager.Instance.joystickConectado)
+            // The sprite is chosen when the hint opens and remembered, so closing shrinks the same
+            // sprite even if the device changes meanwhile.
+            abiertoConJoy = InputManager.Instance.joystickConectado;
+            if (!abiertoConJoy)
             {
                 LeanTween.scale(tutorial.SpriteTutoTeclado, new Vector3(1, 1, 1), 0.5f).setEase(LeanTweenType.easeInExpo);
             }
@@ -63,7 +65,7 @@ public class TutoManager : MonoBehaviour
     {
         if (tutorial != null)
         {
-            if (!InputManager.Instance.joystickConectado)
+            if (!abiertoConJoy)
             {
                 LeanTween.scale(tutorial.SpriteTutoTeclado, new Vector3(0, 0, 0), 0.5f).setEase(LeanTweenType.easeOutExpo);
             }
@@ -85,7 +87,7 @@ public class TutoManager : MonoBehaviour
         // shrinks over 0.5 s and activo turns off, so Update stops checking.
         if (InputManager.Instance.GetAccion(tutorial.accionType) && tutorial != null)
         {
-            if (!InputManager.Instance.joystickConectado)
+            if (!abiertoConJoy)
             {
                 LeanTween.scale(tutorial.SpriteTutoTeclado, new Vector3(0, 0, 0), 0.5f).setEase(LeanTweenType.easeOutExpo);
             }
