@@ -88,9 +88,8 @@ public class TutorialComponente : MonoBehaviour
         {
             if (other.CompareTag("Player"))
             {
-                // Exit closes whatever hint the manager holds and clears it, even when another
-                // zone set it.
-                if(objetoTutorial == false)
+                // Exit closes and clears the hint only when the manager holds this zone's own.
+                if(objetoTutorial == false && tutoManager.tutorial == this)
                 {
                     tutoManager.CerrarTutorial();
                     tutoManager.tutorial = null;
