@@ -211,6 +211,10 @@ namespace Game.Tests
             PlayerPrefs.SetInt("Collector", 1);
             Host.Frame();
             Assert.Equal(3, Pref("TheCollector"));
+            GoTo(Lejos);
+            PlayerPrefs.SetInt("CantidadMemoriasRecolectadasDesierto", 7); PlayerPrefs.SetInt("TheCollector", 4);
+            GoTo(coleccionista.transform.position);
+            Assert.Equal(4, Pref("TheCollector"));
 
             GoTo(kou0.transform.position);
             Assert.True(kou0.puedeUsarEstaConversacion && !kou1.puedeUsarEstaConversacion);
@@ -301,6 +305,24 @@ namespace Game.Tests
             Assert.Empty(Host.Errors);
         }
 
+        [Fact]
+        public void LeavingAFirstPersonNpcEndsItsDialogueWithoutAThirdPersonPlayer()
+        {
+            FirstPersonCam p = null;
+            DialogueTrigger npc = null;
+            Host.Build(() =>
+            {
+                p = Prefabs.FirstPerson(Vector3.zero, 0);
+                Scene.Add<cambioDeEscena>(Scene.Obj("LevelLoader"));
+                Scene.Set(npc = Scene.Npc(At(0, 10), "Voz", "Hola."), ("FirstPerson", true));
+            });
+            p.transform.position = npc.transform.position; Host.Run(0.1f);
+            Assert.True(npc.GetComponent<Animator>().GetBool("signal"));
+            p.transform.position = Lejos; Host.Run(0.1f);
+            Assert.False(npc.GetComponent<Animator>().GetBool("signal"));
+            Assert.Empty(Host.Errors);
+        }
+
         static bool Logro(string nombre) { Steamworks.SteamUserStats.GetAchievement(nombre, out bool si); return si; }
 
         [Fact]
@@ -322,14 +344,16 @@ namespace Game.Tests
             Assert.Equal(1, Pref("Memoria2"));
             Assert.Equal(19, Pref("MemoriasGlobal"));
             Assert.All(new[] { "ALL_MEMORIES", "COLLECTOR", "KOU", "FIRST_MEMORY" }, a => Assert.True(Logro(a), a));
+            GoTo(Lejos); GoTo(At(20, 10));
+            Assert.Equal(19, Pref("MemoriasGlobal"));
 
             Steamworks.SteamUserStats.ClearAchievement("ALL_MEMORIES");
             memoria.RegistrarID();
-            Assert.False(Logro("ALL_MEMORIES"));
+            Assert.True(Logro("ALL_MEMORIES"));
             Object.DestroyImmediate(steam);
             Steamworks.SteamUserStats.ClearAchievement("KOU");
             memoria.RegistrarID();
-            Assert.Equal(21, Pref("MemoriasGlobal"));
+            Assert.Equal(19, Pref("MemoriasGlobal"));
             Assert.False(Logro("KOU"));
             Assert.Contains("Warning: NO ESTÁ LA INTEGRACIÓN DE STEAM", Host.Log);
             Assert.Empty(Host.Errors);
