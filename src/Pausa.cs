@@ -202,6 +202,10 @@ public class Pausa : MonoBehaviour
 
         AudioManager.instance.Play("button01");
         yield return new WaitForSeconds(.2f);
+        if (continuando)
+        {
+            yield break;
+        }
         Time.timeScale = 0;
 
         pausa.SetActive(true);

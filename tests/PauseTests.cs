@@ -64,6 +64,10 @@ namespace Game.Tests
             Assert.Equal(1, Time.timeScale);
             Assert.False(Scene.Get<GameObject>(pausa, "pausa").activeSelf);
             Assert.True(cam.enabled);
+
+            Tap("Pausa"); Tap("Pausa"); // twice within 0.2 s
+            Host.Run(0.6f);
+            Assert.True(Time.timeScale == 1 && cam.enabled && !Scene.Get<GameObject>(pausa, "pausa").activeSelf);
             Assert.Empty(Host.Errors);
         }
 
