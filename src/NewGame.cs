@@ -478,11 +478,11 @@ public class NewGame : MonoBehaviour
     }
 
     /// <summary>
-    /// Flips invertY and stores it as 1 or 0. Cameras change only when InvertY next runs.
+    /// Takes invertY from the toggle, stored as 1 or 0. Cameras change only when InvertY next runs.
     /// </summary>
     public void SetMouseY(bool MouseY)
     {
-        invertY = !invertY;
+        invertY = MouseY;
 
         if (!invertY)
         {

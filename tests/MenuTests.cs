@@ -245,6 +245,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SavedInvertYOffTurnsOffAToggleLeftOnInTheScene()
+        {
+            Host.AddScene("Menu", () => { Menu(); Scene.Set(invert, ("on", true)); }); // ticked in the scene file
+            Host.LoadScene(0);
+            Assert.Equal((false, 0, true), (invert.isOn, PlayerPrefs.GetInt("InvertY"), cam.m_YAxis.m_InvertInput));
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
         public void PadOrKeyboardDrivesSelectionCursorTabsAndPrompts()
         {
             Open();
