@@ -60,9 +60,9 @@ public class CardDisplay : MonoBehaviour
         var temporalCarta = menuCarta.GetComponent<CardDisplay>();
         temporalCarta.cartas = this.cartas;
         temporalCarta.descripcion.text = descripcion.text;
-        // After this the menu's ImagenCarta refers to this card's Image, so the menu's own Image
-        // sprite is set separately on the next line.
-        temporalCarta.ImagenCarta = ImagenCarta;
+        // The sprite is copied into the menu's own ImagenCarta, so refreshing the menu leaves this
+        // card's Image alone; the menu's Image sprite is set on the next line.
+        temporalCarta.ImagenCarta.sprite = ImagenCarta.sprite;
         temporalCarta.GetComponent<Image>().sprite = ImagenCarta.sprite;
     }
 
