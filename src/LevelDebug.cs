@@ -1,7 +1,7 @@
 /*
  * Test helper run from Awake: when debug is ticked, it writes a fixed wing count to saved
- * preferences, sets the player's Simbolo, stops PositionManager and hides the listed timeline and
- * dialogue objects.
+ * preferences, sets the player's Simbolo, stops PositionManager when desactivarPosiciónInicio is
+ * ticked and hides the listed timeline and dialogue objects.
  */
 using UnityEngine;
 
@@ -26,7 +26,10 @@ public class LevelDebug : MonoBehaviour
             // Overwrites the saved global wing count that LevelManager reads.
             PlayerPrefs.SetInt("AlasGlobal", cantidadAlasDebug);
             player.Simbolo = cantidadMemoriasDebug;  
-            player.GetComponent<PositionManager>().enabled = false;  
+            if (desactivarPosiciónInicio)
+            {
+                player.GetComponent<PositionManager>().enabled = false;  
+            }
             
             foreach (var objeto in desactivarObjetos)
             {

@@ -285,7 +285,7 @@ namespace Game.Tests
                 p = Scene.Level();
                 Add<PositionManager>(p.gameObject, ("desierto", true));
                 timeline = Obj("TimelineInicio");
-                Add<LevelDebug>(Obj("Debug"), ("debug", true), ("player", p), ("cantidadAlasDebug", 3), ("cantidadMemoriasDebug", 2), ("desactivarObjetos", new[] { timeline }));
+                Add<LevelDebug>(Obj("Debug"), ("debug", true), ("player", p), ("cantidadAlasDebug", 3), ("cantidadMemoriasDebug", 2), ("desactivarPosiciónInicio", true), ("desactivarObjetos", new[] { timeline }));
             });
             Host.Frame();
             Assert.Equal((3, 3, 2), (PlayerPrefs.GetInt("AlasGlobal"), p.cantidadAlasRecolectadas, p.Simbolo));
