@@ -17,13 +17,13 @@ public class LenguajePrefs : MonoBehaviour
     void Awake()
     {
 
-        // Falls back to a tag lookup when an array is null.
-        if (english == null)
+        // Falls back to a tag lookup when an array is null or left empty.
+        if (english == null || english.Length == 0)
         {
             english = GameObject.FindGameObjectsWithTag("english");
         }
 
-        if (español == null)
+        if (español == null || español.Length == 0)
         {
             español = GameObject.FindGameObjectsWithTag("español");
         }
