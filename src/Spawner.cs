@@ -101,7 +101,7 @@ public class Spawner : MonoBehaviour
                         Vector3 offset = new Vector3(Mathf.Cos(angle) * distance, 1, Mathf.Sin(angle) * distance);
                         pos = transform.position + center + offset;
 
-                    } while (Vector2.Distance(new Vector2(pos.x, pos.z), new Vector2(transform.position.x, transform.position.z)) < exclusionRange);
+                    } while (Vector2.Distance(new Vector2(pos.x, pos.z), new Vector2(transform.position.x + center.x, transform.position.z + center.z)) < exclusionRange);
 
                     Instantiate(Enemigo, pos, Quaternion.identity);
                     posHum = pos;

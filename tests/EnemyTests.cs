@@ -68,6 +68,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ItemsSpawnOutsideTheExcludedMiddleOfAnAreaOffTheSpawner()
+        {
+            Random.InitState(1);
+            ThirdPersonChar player = null;
+            Host.Build(() =>
+            {
+                player = Scene.Level(Sounds);
+                Scene.RedRadar(player, 30);
+                var prism = Scene.Prism(new Vector3(0, 0, 20), ("humEspecial", true));
+                for (int i = 0; i < 4; i++)
+                    Prefabs.HumSpawner(prism, ("item", true), ("exclusionRange", 3f), ("center", new Vector3(0, 0, -15)), ("Enemigo", Prefabs.Prefab("Uva")));
+            });
+            Host.Run(0.1f);
+            Ir(player, new Vector3(0, 0, 20), 1f);
+            var uvas = Object.FindObjectsOfType<Transform>().Where(t => t.name == "Uva(Clone)").ToArray();
+            Assert.Equal(4, uvas.Length);
+            Assert.All(uvas, t => Assert.InRange(Vector2.Distance(new Vector2(t.position.x, t.position.z), new Vector2(0, 5)), 3f, 5f));
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
         public void HumsPatrolPauseGoToCubesChaseOrFleeAndDieWhenAstralEnds()
         {
             Random.InitState(1);
