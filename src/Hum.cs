@@ -211,10 +211,14 @@ public class Hum : MonoBehaviour
         RaycastHit hit;
         if (angleToPlayer < fovAngle / 2 && distanceToPlayer <= distanciaParaVerAlJugador && !player.escondido)
         {
-            if (Physics.Raycast(transform.position, dirToPlayer, out hit, distanciaParaVerAlJugador))
+            if (Physics.Raycast(transform.position, dirToPlayer, out hit, distanciaParaVerAlJugador) && hit.collider.transform == player.transform)
             {
                 if (!player.escondido)
                 {
+                    if (!vioAlJugador)
+                    {
+                        StartCoroutine(VolverAPatrullar());
+                    }
                     vioAlJugador = true;
                 }
                 else
@@ -361,6 +365,10 @@ public class Hum : MonoBehaviour
     {
         if (vioAlJugador || (distanciaEntreJugadorIA < distanciaCorrer && !agent.isStopped && !player.escondido))
         {
+            if (!vioAlJugador)
+            {
+                StartCoroutine(VolverAPatrullar());
+            }
             if (vulnerable)
             {
                 AlejarseDelJugador(dirToPlayer);

@@ -130,6 +130,27 @@ namespace Game.Tests
             Assert.Empty(Host.Errors);
         }
 
+        [Fact]
+        public void HumSeesThePlayerOnlyWithNothingBetweenAndGoesBackToPatrolWhenItLosesHim()
+        {
+            ThirdPersonChar player = null;
+            Hum tapado = null, abierto = null;
+            Host.Build(() =>
+            {
+                player = Prefabs.AstralLevel(Sounds);
+                var spawner = Lejano();
+                tapado = Prefabs.Hum("Tapado", new Vector3(0, 0, -18), ("spawner", spawner), ("tiempoEntrePausasIdle", 100f));
+                Scene.Add<BoxCollider>(Scene.Obj("Muro", position: new Vector3(0, 1, -12)), ("size", new Vector3(4, 2, 1)));
+                abierto = Prefabs.Hum("Abierto", new Vector3(18, 0, 0), ("spawner", spawner), ("tiempoEntrePausasIdle", 100f));
+                abierto.transform.rotation = Quaternion.LookRotation(new Vector3(-1, 0, 0));
+            });
+            Host.Run(1f);
+            Assert.True(tapado.transform.position.z < -18 && abierto.transform.position.x < 12);
+            Ir(player, new Vector3(0, 0, 40), 5f);
+            Assert.True(player.enAstral && Vector3.Distance(abierto.transform.position, player.transform.position) > 30);
+            Assert.Empty(Host.Errors);
+        }
+
         [Theory]
         [InlineData("")]
         [InlineData("humShiny")]
