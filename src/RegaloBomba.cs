@@ -75,6 +75,7 @@ public class RegaloBomba : MonoBehaviour
         EsferaRadar rad = Player.rad_rojo;
         Player.GetComponent<ControlDisable>().DesactivarControlSinSalirDelAstral();
         yield return new WaitForSeconds(2);
+        rad = Player.rad_rojo;
 
         if (Player.rad_rojo != null)
         {
