@@ -15,12 +15,14 @@ public class HumBomba : MonoBehaviour
 	[SerializeField] private float pitchFinal = 1.3f; // velocidad final
 	[SerializeField] private float duracionPitchRamp = 1f; // duración del acc/desacc
 	private ThirdPersonChar player;
+	private float pitchInicial;
 	[SerializeField] private AudioSource beep;
 	[SerializeField] private AudioSource timer;
 
 	private void Start()
 	{
 		player = GetComponent<Hum>().player;
+		pitchInicial = beep.pitch;
 	}
 
 
@@ -36,6 +38,7 @@ public class HumBomba : MonoBehaviour
 	}
 
 	IEnumerator Detonar() {
+		beep.pitch = pitchInicial;
 		beep.Play();
 		StartCoroutine(ChangePitchOverTime());
 		timer.Play();
