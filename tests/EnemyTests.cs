@@ -68,6 +68,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ItemsSpawnOutsideTheExcludedMiddleOfAnAreaOffTheSpawner()
+        {
+            Random.InitState(1);
+            ThirdPersonChar player = null;
+            Host.Build(() =>
+            {
+                player = Scene.Level(Sounds);
+                Scene.RedRadar(player, 30);
+                var prism = Scene.Prism(new Vector3(0, 0, 20), ("humEspecial", true));
+                for (int i = 0; i < 4; i++)
+                    Prefabs.HumSpawner(prism, ("item", true), ("exclusionRange", 3f), ("center", new Vector3(0, 0, -15)), ("Enemigo", Prefabs.Prefab("Uva")));
+            });
+            Host.Run(0.1f);
+            Ir(player, new Vector3(0, 0, 20), 1f);
+            var uvas = Object.FindObjectsOfType<Transform>().Where(t => t.name == "Uva(Clone)").ToArray();
+            Assert.Equal(4, uvas.Length);
+            Assert.All(uvas, t => Assert.InRange(Vector2.Distance(new Vector2(t.position.x, t.position.z), new Vector2(0, 5)), 3f, 5f));
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
         public void HumsPatrolPauseGoToCubesChaseOrFleeAndDieWhenAstralEnds()
         {
             Random.InitState(1);
@@ -106,6 +127,27 @@ namespace Game.Tests
             Assert.Empty(Hums());
             Assert.Equal(6, Object.FindObjectsOfType<ParticleSystem>().Count(p => p.name == "MuerteHum(Clone)"));
             Assert.True(Sonando("muerteBicho"));
+            Assert.Empty(Host.Errors);
+        }
+
+        [Fact]
+        public void HumSeesThePlayerOnlyWithNothingBetweenAndGoesBackToPatrolWhenItLosesHim()
+        {
+            ThirdPersonChar player = null;
+            Hum tapado = null, abierto = null;
+            Host.Build(() =>
+            {
+                player = Prefabs.AstralLevel(Sounds);
+                var spawner = Lejano();
+                tapado = Prefabs.Hum("Tapado", new Vector3(0, 0, -18), ("spawner", spawner), ("tiempoEntrePausasIdle", 100f));
+                Scene.Add<BoxCollider>(Scene.Obj("Muro", position: new Vector3(0, 1, -12)), ("size", new Vector3(4, 2, 1)));
+                abierto = Prefabs.Hum("Abierto", new Vector3(18, 0, 0), ("spawner", spawner), ("tiempoEntrePausasIdle", 100f));
+                abierto.transform.rotation = Quaternion.LookRotation(new Vector3(-1, 0, 0));
+            });
+            Host.Run(1f);
+            Assert.True(tapado.transform.position.z < -18 && abierto.transform.position.x < 12);
+            Ir(player, new Vector3(0, 0, 40), 5f);
+            Assert.True(player.enAstral && Vector3.Distance(abierto.transform.position, player.transform.position) > 30);
             Assert.Empty(Host.Errors);
         }
 
