@@ -17,19 +17,20 @@ public class disminuir_Velocidad : MonoBehaviour
     public float TiempoParaRecuperarLaVelocidad = 5f;
 
     /// <summary>
-    /// aux1, aux2 and aux3 hold the walk speed, run speed and jump height read in Start, so the
-    /// restored values are those from scene start, not from entry.
+    /// velocidadCaminandoAux, velocidadCorriendoAux and jumpHeightAux hold the walk speed, run speed
+    /// and jump height read in Start, so the restored values are those from scene start, not from
+    /// entry.
     /// </summary>
-    float aux1, aux2, aux3;
+    float velocidadCaminandoAux, velocidadCorriendoAux, jumpHeightAux;
 
     public bool quieroQueCamine;
     float cooldownDescansoAux, staminaAux;
     void Start()
     {
         Player = FindObjectOfType<ThirdPersonChar>();
-        aux1 = Player.velocidadCaminando;
-        aux2 = Player.velocidadCorriendo;
-        aux3 = Player.jumpHeight;
+        velocidadCaminandoAux = Player.velocidadCaminando;
+        velocidadCorriendoAux = Player.velocidadCorriendo;
+        jumpHeightAux = Player.jumpHeight;
 
     }
 
@@ -105,8 +106,8 @@ public class disminuir_Velocidad : MonoBehaviour
     void speed_back()
     {
         Player.puedeCaminar = true;
-        Player.velocidadCaminando = aux1;
-        Player.velocidadCorriendo = aux2;
-        Player.jumpHeight = aux3;
+        Player.velocidadCaminando = velocidadCaminandoAux;
+        Player.velocidadCorriendo = velocidadCorriendoAux;
+        Player.jumpHeight = jumpHeightAux;
     }
 }
