@@ -4,7 +4,7 @@
  * Awake stores the camera's starting X and Y max speeds, so ActivarControl can restore what
  * DesactivarControl sets to zero. Both disable methods stop a radar from closing by setting its
  * velocidadCierre to 0. ActivarControl or ReactivarRadar later put back the stored closing speeds.
- * Both disable methods also reset audioAux, so ReactivarRadar plays its sound at most once after
+ * Both disable methods also reset sonoRadar, so ReactivarRadar plays its sound at most once after
  * each disable.
  */
 using System.Collections;
@@ -22,7 +22,7 @@ public class ControlDisable : MonoBehaviour
     /// Set true after ReactivarRadar plays a radar sound, and cleared by both disable methods, so
     /// the sound plays once per disable.
     /// </summary>
-    bool audioAux;
+    bool sonoRadar;
 
 
     /*Referencias a las velocidades initiales de los ejes X e Y*/
@@ -89,20 +89,20 @@ public class ControlDisable : MonoBehaviour
     IEnumerator ReactivarRadar()
     {
         //El tiempo de cierre del detector vuelve al valor anterior segundos más tarde, igualando los delays entre distintos tamaños de detector, y le da un sonido un poco más extenso
-        if(Player.rad_rojo.maxScanDistance == 10 && !audioAux)
+        if(Player.rad_rojo.maxScanDistance == 10 && !sonoRadar)
         {
             audioManager.Play("radar");
-            audioAux = true;
+            sonoRadar = true;
         }
-        else if (Player.rad_rojo.maxScanDistance == 20 && !audioAux)
+        else if (Player.rad_rojo.maxScanDistance == 20 && !sonoRadar)
         {
             audioManager.Play("radar2");
-            audioAux = true;
+            sonoRadar = true;
         }
-        else if (Player.rad_rojo.maxScanDistance == 30 && !audioAux)
+        else if (Player.rad_rojo.maxScanDistance == 30 && !sonoRadar)
         {
             audioManager.Play("radar3");
-            audioAux = true;
+            sonoRadar = true;
         }
         yield return new WaitForSeconds(2);
         Player.rad_rojo.velocidadCierre = Player.rad_rojo.velocidadCierreAux;
@@ -119,18 +119,18 @@ public class ControlDisable : MonoBehaviour
         }
 
         //El detector y el radar se cierran al desactivar el control
-        bool x = false;
+        bool particulas = false;
         // puedeReal becomes true whenever a red radar exists or the player is boosted or dashing;
-        // x is always false when it is passed to salirModoAstral.
+        // particulas is always false when it is passed to salirModoAstral.
         if (Player.rad_rojo != null || Player.boosteado || Player.dashing)
         {
             Player.puedeReal = true;
-            x = false;
+            particulas = false;
             //Cerrar el detector/radar
             if (Player.enAstral)
             {
                 if (Player.rad_rojo != null)
-                    StartCoroutine(Player.rad_rojo.salirModoAstral(x));
+                    StartCoroutine(Player.rad_rojo.salirModoAstral(particulas));
                 if(Player.rad_azul != null)
                 {
                     // In astral mode the blue radar's scan shrinks at once to its minimum
@@ -143,7 +143,7 @@ public class ControlDisable : MonoBehaviour
                 Player.boosteado = false;
             }
         }
-        audioAux = false;
+        sonoRadar = false;
         if(Player.rad_azul != null)
         {
             Player.rad_azul.velocidadCierre = 0;
@@ -164,7 +164,7 @@ public class ControlDisable : MonoBehaviour
         /*Desactivar control sin salir del modo astral, se utiliza en los momentos no astrales del nivel 1*/
 
         //El detector se cierran al desactivar el control
-        audioAux = false;
+        sonoRadar = false;
         // Unlike DesactivarControl, this leaves the camera speeds, puedeAstral and the blue radar
         // untouched and only stops the red radar from closing.
         if (Player.rad_rojo != null)
