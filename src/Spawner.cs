@@ -147,14 +147,14 @@ public class Spawner : MonoBehaviour
                     if (unHumConMemoria)
                     {
                         Vector3 pos = transform.position + center + new Vector3(Random.Range(-size.x / 2, size.x / 2), 0, Random.Range(-size.z / 2, size.z / 2));
-                        GameObject aux = Instantiate(humConMemoria, pos, Quaternion.identity);
+                        GameObject nuevoHum = Instantiate(humConMemoria, pos, Quaternion.identity);
                         posHum = pos;
                         if (memoria != null && memoria.GetComponent<MemoriaID>().valorMemoria == 1)
                         {
                             PlayerPrefs.SetInt("SpawnerID" + spawnerID, 1);
                         }
-                        aux.GetComponent<Hum>().memoria = memoria;
-                        aux.GetComponent<Hum>().spawner = this;
+                        nuevoHum.GetComponent<Hum>().memoria = memoria;
+                        nuevoHum.GetComponent<Hum>().spawner = this;
                         yield return new WaitForSeconds(.1f);
                     }
 
@@ -166,14 +166,14 @@ public class Spawner : MonoBehaviour
                             spawneo = true;
                             Vector3 pos = transform.position + center + new Vector3(Random.Range(-size.x / 2, size.x / 2), 0, Random.Range(-size.z / 2, size.z / 2));
                             Quaternion rotation = Quaternion.Euler(0, transform.rotation.eulerAngles.y, 0);
-                            GameObject aux = Instantiate(EnemigoShiny, pos, rotation);
-                            if (aux.GetComponent<Hum>() != null)
+                            GameObject nuevoHum = Instantiate(EnemigoShiny, pos, rotation);
+                            if (nuevoHum.GetComponent<Hum>() != null)
                             {
-                                aux.GetComponent<Hum>().spawner = this;
+                                nuevoHum.GetComponent<Hum>().spawner = this;
                             }
-                            if (aux.GetComponentInChildren<Hum>() != null)
+                            if (nuevoHum.GetComponentInChildren<Hum>() != null)
                             {
-                                aux.GetComponentInChildren<Hum>().spawner = this;
+                                nuevoHum.GetComponentInChildren<Hum>().spawner = this;
                             }
                             posHum = pos;
                         }
@@ -183,19 +183,19 @@ public class Spawner : MonoBehaviour
                             spawneo = true;
                             Vector3 pos = transform.position + center + new Vector3(Random.Range(-size.x / 2, size.x / 2), 0, Random.Range(-size.z / 2, size.z / 2));
                             Quaternion rotation = Quaternion.Euler(0, transform.rotation.eulerAngles.y, 0);
-                            GameObject aux = Instantiate(Enemigo, pos, rotation);
-                            if (aux.GetComponent<Hum>() != null)
+                            GameObject nuevoHum = Instantiate(Enemigo, pos, rotation);
+                            if (nuevoHum.GetComponent<Hum>() != null)
                             {
-                                aux.GetComponent<Hum>().memoria = memoria;
-                                aux.GetComponent<Hum>().spawner = this;
+                                nuevoHum.GetComponent<Hum>().memoria = memoria;
+                                nuevoHum.GetComponent<Hum>().spawner = this;
                             }
-                            if (aux.GetComponent<Hum>() != null)
+                            if (nuevoHum.GetComponent<Hum>() != null)
                             {
-                                aux.GetComponent<Hum>().spawner = this;
+                                nuevoHum.GetComponent<Hum>().spawner = this;
                             }
-                            if (aux.GetComponentInChildren<Hum>() != null)
+                            if (nuevoHum.GetComponentInChildren<Hum>() != null)
                             {
-                                aux.GetComponentInChildren<Hum>().spawner = this;
+                                nuevoHum.GetComponentInChildren<Hum>().spawner = this;
                             }
                             posHum = pos;
                         }
