@@ -93,7 +93,7 @@ public class LevelManager : MonoBehaviour
     
     public activar_Timeline timelineHum;
     
-    private bool pipeTown;
+    private bool puzzle4;
     public bool[] cam;
     public Tutorial tutorial;
     [SerializeField] private int ValorMemoriasGlobal;
@@ -420,11 +420,11 @@ public class LevelManager : MonoBehaviour
                 StartCoroutine(triggerDesactivarNivelTemplo[2].ActivarInteractuable());
             }
             
-            // Exactly four wings, not four or more, opens the last trigger, ray and box; pipeTown
+            // Exactly four wings, not four or more, opens the last trigger, ray and box; puzzle4
             // keeps this from repeating.
-            if (!pipeTown && Player.cantidadAlasRecolectadas == 4)
+            if (!puzzle4 && Player.cantidadAlasRecolectadas == 4)
             {
-                pipeTown = true;
+                puzzle4 = true;
                 StartCoroutine(triggerDesactivarNivelTemplo[3].ActivarInteractuable());
                 rayoDeLuzSimbolo[3].SetActive(true);
                 cajaAnimator[3].SetBool("active", false);
