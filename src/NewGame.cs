@@ -57,7 +57,7 @@ public class NewGame : MonoBehaviour
     /// <summary>
     /// Holds the selected-locale string across the PlayerPrefs wipe in NewGameCoroutine.
     /// </summary>
-    private string lang0;
+    private string localeSave;
 
     public UnityEngine.Audio.AudioMixer mixerMusic;
 
@@ -380,7 +380,7 @@ public class NewGame : MonoBehaviour
     private void GuardarPreferenciasLenguaje()
     {
         //save
-        lang0 = PlayerPrefs.GetString("selected-locale");
+        localeSave = PlayerPrefs.GetString("selected-locale");
 
         qualitySave = PlayerPrefs.GetInt(qualityValue);
         resolutionSave = PlayerPrefs.GetInt(resolutionValue);
@@ -408,7 +408,7 @@ public class NewGame : MonoBehaviour
     {
         //set
 
-        PlayerPrefs.SetString("selected-locale", lang0);
+        PlayerPrefs.SetString("selected-locale", localeSave);
 
         PlayerPrefs.SetInt(qualityValue, qualitySave);
         PlayerPrefs.SetInt(resolutionValue, resolutionSave);
