@@ -802,7 +802,7 @@ public class ThirdPersonChar : MonoBehaviour
 
     private void MovementManager()
     {
-        Vector3 fwd = transform.TransformDirection(Vector3.down);
+        Vector3 down = transform.TransformDirection(Vector3.down);
         Vector3 forward = transform.forward;
         int layerMask = ~(1 << 14);
 
@@ -826,7 +826,7 @@ public class ThirdPersonChar : MonoBehaviour
                 gravity = gravityAux /12;
                 anim.SetBool("fall", true);
             }
-            if (DistanceToFace < 25 && Physics.Raycast(transform.position, fwd, 5f))
+            if (DistanceToFace < 25 && Physics.Raycast(transform.position, down, 5f))
             {
                 gravity = gravityAux;
             }
