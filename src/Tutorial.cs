@@ -92,8 +92,8 @@ public class Tutorial : MonoBehaviour
                 }
                 else
                 {
-                    ThirdPersonChar unity = other.gameObject.GetComponent<ThirdPersonChar>();
-                    if (unity.enAstral)
+                    ThirdPersonChar jugador = other.gameObject.GetComponent<ThirdPersonChar>();
+                    if (jugador.enAstral)
                     {
                         entro = true;
                         AbrirTutorial();
