@@ -20,8 +20,7 @@ public class TutoManager : MonoBehaviour
 
         foreach (GameObject g in spritesEnlaEscena)
         {
-            Transform transParent = g.GetComponent<Transform>();
-            transParent.localScale = new Vector3(0, 0, 0);
+            g.GetComponent<Transform>().localScale = new Vector3(0, 0, 0);
         }
     }
 
