@@ -78,8 +78,6 @@ public class TP : MonoBehaviour
     {
         if (!agua)
         {
-            Vector3 destino = spawnDestino.position;
-
             Player.transform.position = spawnDestino.position;
         }
         else
