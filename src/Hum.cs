@@ -327,11 +327,11 @@ public class Hum : MonoBehaviour
     {
         if (!destruyo)
         {
-            CoroutineMuerte();
+            Morir();
         }
     }
 
-    private void CoroutineMuerte()
+    private void Morir()
     {
         destruyo = true;
         Instantiate(deathParticles, transform.position, Quaternion.identity);
@@ -341,7 +341,7 @@ public class Hum : MonoBehaviour
 
     void moverHum(float distanciaEntreJugadorIA)
     {
-        Vector3 dirToPlayer = (transform.position - player.transform.position).normalized;
+        Vector3 dirFromPlayer = (transform.position - player.transform.position).normalized;
         if (!agent.isOnNavMesh)
         {
             return;
@@ -351,17 +351,17 @@ public class Hum : MonoBehaviour
 
         if (player.corriendo)
         {
-            AlejarseOAtacar(dirToPlayer, 10f);
+            AlejarseOAtacar(dirFromPlayer, 10f);
         }
         else
         {
-            AlejarseOAtacar(dirToPlayer, distanciaParaCorrer);
+            AlejarseOAtacar(dirFromPlayer, distanciaParaCorrer);
         }
 
         MoveBetweenPoints();
     }
 
-    void AlejarseOAtacar(Vector3 dirToPlayer, float distanciaCorrer)
+    void AlejarseOAtacar(Vector3 dirFromPlayer, float distanciaCorrer)
     {
         if (vioAlJugador || (distanciaEntreJugadorIA < distanciaCorrer && !agent.isStopped && !player.escondido))
         {
@@ -371,7 +371,7 @@ public class Hum : MonoBehaviour
             }
             if (vulnerable)
             {
-                AlejarseDelJugador(dirToPlayer);
+                AlejarseDelJugador(dirFromPlayer);
             }
             else
             {
@@ -384,7 +384,7 @@ public class Hum : MonoBehaviour
                     AudioManager.instance.Play("alert");
                     alerto = true;
                 }
-                AtacarJugador(dirToPlayer);
+                AtacarJugador(dirFromPlayer);
             }
         }
     }
@@ -406,13 +406,13 @@ public class Hum : MonoBehaviour
         corutinaEscondidoAux = true;
     }
 
-    void AtacarJugador(Vector3 dirToPlayer)
+    void AtacarJugador(Vector3 dirFromPlayer)
     {
         vioAlJugador = true;
         StopIdleCoroutine();
 
-        dirToPlayer.y = 0;
-        transform.rotation = Quaternion.LookRotation(dirToPlayer);
+        dirFromPlayer.y = 0;
+        transform.rotation = Quaternion.LookRotation(dirFromPlayer);
         agent.speed = velocidadAux;
         agent.acceleration = aceleracionAux;
 
@@ -420,25 +420,25 @@ public class Hum : MonoBehaviour
         anim.SetBool("idle", false);
         walkPointSet = false;
 
-        Vector3 runAwayPos = transform.position - dirToPlayer;
+        Vector3 chasePos = transform.position - dirFromPlayer;
         // Hago girar a las vacas para que miren en la dirección en la que van a correr
-        transform.LookAt(runAwayPos);
-        agent.SetDestination(runAwayPos);
+        transform.LookAt(chasePos);
+        agent.SetDestination(chasePos);
     }
 
-    void AlejarseDelJugador(Vector3 dirToPlayer)
+    void AlejarseDelJugador(Vector3 dirFromPlayer)
     {
         vioAlJugador = true;
         StopIdleCoroutine();
-        dirToPlayer.y = 0;
-        transform.rotation = Quaternion.LookRotation(dirToPlayer);
+        dirFromPlayer.y = 0;
+        transform.rotation = Quaternion.LookRotation(dirFromPlayer);
         agent.speed = velocidadVulnerable;
         agent.acceleration = aceleracionAux;
 
         anim.SetBool("walking", false);
         walkPointSet = false;
 
-        Vector3 runAwayPos = transform.position + dirToPlayer;
+        Vector3 runAwayPos = transform.position + dirFromPlayer;
         // Hago girar a las vacas para que miren en la dirección en la que van a correr
         transform.LookAt(runAwayPos);
         agent.SetDestination(runAwayPos);
