@@ -348,14 +348,14 @@ public class LevelManager : MonoBehaviour
             {
                 if (cam[0])
                 {
-                    if (timelineTemplo[0] != null && timelineTemplo[0] != null)
+                    if (timelineTemplo[0] != null)
                     {
                         timelineTemplo[0].GetComponent<activar_Timeline>().timeline.Play();
                     }
                 }
                 if (cam[1])
                 {
-                    if (timelineTemplo[1] != null && timelineTemplo[1] != null)
+                    if (timelineTemplo[1] != null)
                     {
                         timelineTemplo[1].GetComponent<activar_Timeline>().timeline.Play();
                         RegistrarID("TimelineTemplo01",0);
@@ -363,7 +363,7 @@ public class LevelManager : MonoBehaviour
                 }
                 if (cam[2])
                 {
-                    if (timelineTemplo[2] != null && timelineTemplo[2] != null)
+                    if (timelineTemplo[2] != null)
                     {
                         timelineTemplo[2].GetComponent<activar_Timeline>().timeline.Play();
                         RegistrarID("TimelineTemplo02",0);
